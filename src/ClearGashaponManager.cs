@@ -1,0 +1,650 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using System;
+
+public class ClearGashaponManager : MonoBehaviour
+{
+    private const int BONUS_ITEM_TYPE_GOLD_MINI = 0;
+    private const int BONUS_ITEM_TYPE_GOLD_BIG = 1;
+    private const int BONUS_ITEM_TYPE_BLACK_SOUL = 2;
+    private const int BONUS_ITEM_TYPE_RED_SOUL = 3;
+
+    private const int PRICE_RED_SOUL_GASHA = 2;
+
+    private const float DURATION_BOX_ROTATE = 3.0f;
+    private const float DURATION_GASHA_ROTATE = 5.0f;
+
+    public UIPanel panelBonus;
+    public UIPanel panelNumber;
+
+    public GameObject itemBox;
+    public GameObject bonusFriendInfo;
+    public GameObject bonusGoodsInfo;
+    public GameObject RedSoulInfo;
+
+    public GameObject popupGashapon;
+    public GameObject popupShop;
+    public GameObject popupInAppConfirm;
+    public GameObject popupOk;
+    public GameObject popupMissGoodsOk;
+    public GameObject popupQuit;
+
+    public GameObject collSkip;
+
+    public UIImageButton buttonGoMain_1;
+    public UIImageButton buttonGoMain_2;
+    public UIImageButton buttonRestart_1;
+    public UIImageButton buttonRestart_2;
+    public UIImageButton buttonYes;
+    public UIImageButton buttonNo;
+    public UIImageButton buttonBack;
+    public UIImageButton buttonNext;
+    public UIImageButton buttonCancel;
+    public UIImageButton buttonInAppYes;
+    public UIImageButton buttonInAppNo;
+    public UIImageButton buttonOk;
+    public UIImageButton buttonMissGoodsOk;
+    public UIImageButton buttonQuitYes;
+    public UIImageButton buttonQuitNo;
+
+    public List<UIImageButton> listButtonBuy;
+    public List<string> listKoreanMessage;
+
+    GameInformationStorage GIS;
+
+    int selectItemType;
+    int bonusGoodsAmount;
+    float startTime;
+
+    int buyItemIndex = -1;
+    int buyAmount;
+
+    int paymentLogCounter;
+
+    bool isRotateActionEnded = true;
+    bool isRouletteEnded = true;
+    bool isReservedGoMain;
+
+    void Awake()
+    {
+        GIS = GameObject.Find("GameInformationStorage").GetComponent<GameInformationStorage>();
+    }
+
+    void Start()
+    {
+        Time.timeScale = 1.0f;
+        SetBonusItem();
+        StartCoroutine(RunBoxRotation());
+    }
+
+    void Update()
+    {
+        if (false == isRouletteEnded)
+        {
+            if (GameObject.Find("NumberSprites_0").transform.position.y <= 298.75f)
+            {
+                GameObject.Find("NumberSprites_0").transform.localPosition = new Vector3(0, GameObject.Find("NumberSprites_0").transform.localPosition.y + 880, 0);
+            }
+            else if (GameObject.Find("NumberSprites_1").transform.position.y <= 298.75f)
+            {
+                GameObject.Find("NumberSprites_1").transform.localPosition = new Vector3(0, GameObject.Find("NumberSprites_1").transform.localPosition.y + 880, 0);
+            }
+        }
+        if (false == isRotateActionEnded)
+        {
+            itemBox.gameObject.transform.localRotation = Quaternion.Euler(Vector3.Lerp(new Vector3(0, 180, 0), new Vector3(0, 540, 0), ((Time.time - startTime) / DURATION_BOX_ROTATE)));
+            if (itemBox.gameObject.transform.localRotation.y == -1)
+            {
+                isRotateActionEnded = true;
+                StartCoroutine("OpenBox");
+            }
+        }
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            popupQuit.gameObject.SetActive(true);
+        }
+    }
+
+    IEnumerator RunBoxRotation()
+    {
+        yield return new WaitForSeconds(0.5f);
+        startTime = Time.time;
+        isRotateActionEnded = false;
+    }
+
+    IEnumerator OpenBox()
+    {
+        collSkip.gameObject.SetActive(false);
+        Time.timeScale = 1.0f;
+        itemBox.transform.animation.wrapMode = WrapMode.Once;
+        AudioManager.GetSharedInstance().PlaySoundWithName(Constants.SOUND_OPEN_BOX);
+        if ((BONUS_ITEM_TYPE_GOLD_MINI == selectItemType) || (BONUS_ITEM_TYPE_GOLD_BIG == selectItemType))
+        {
+            itemBox.transform.animation.CrossFade("Itembox_open_00");
+            yield return new WaitForSeconds(0.06f);
+            itemBox.transform.FindChild("GoldEff").gameObject.SetActive(true);
+        }
+        else
+        {
+            itemBox.transform.FindChild("Coin").gameObject.SetActive(false);
+            itemBox.transform.animation.CrossFade("Itembox_open_01");
+            yield return new WaitForSeconds(0.06f);
+            if (BONUS_ITEM_TYPE_BLACK_SOUL == selectItemType)
+            {
+                GameObject blackSoul = itemBox.transform.FindChild("Eff_BlackSoulSmoke").gameObject;
+                blackSoul.transform.FindChild("Eff_Soul").transform.localPosition = Vector3.zero;
+                blackSoul.gameObject.SetActive(true);
+                TweenManager.GetSharedInstance().PositionEase(blackSoul.transform.FindChild("Eff_Soul").gameObject, TweenManager.EaseType.EaseOutCubic, new Vector3(0, 0, 0.7f), 1.5f, true);
+            }
+            else if (BONUS_ITEM_TYPE_RED_SOUL == selectItemType)
+            {
+                GameObject redSoul = itemBox.transform.FindChild("Eff_RedSoulSmoke").gameObject;
+                redSoul.transform.FindChild("Eff_Soul").transform.localPosition = Vector3.zero;
+                redSoul.gameObject.SetActive(true);
+                TweenManager.GetSharedInstance().PositionEase(redSoul.transform.FindChild("Eff_Soul").gameObject, TweenManager.EaseType.EaseOutCubic, new Vector3(0, 0, 0.7f), 1.5f, true);
+            }
+        }
+
+        yield return new WaitForSeconds(1.2f);
+        itemBox.transform.animation.wrapMode = WrapMode.Loop;
+        itemBox.transform.animation.CrossFade("Itembox_idle_01");
+        StartCoroutine(ShowBonusInfo());
+    }
+
+    IEnumerator ShowBonusInfo()
+    {
+        float ShowInfoTime = 2.0f;
+        yield return new WaitForSeconds(0.5f);
+        if ((BONUS_ITEM_TYPE_GOLD_MINI == selectItemType) || (BONUS_ITEM_TYPE_GOLD_BIG == selectItemType))
+        {
+            bonusGoodsInfo.transform.FindChild("Sprite (Icon)").GetComponent<UISprite>().spriteName = "Icon_Gold";
+        }
+        else if (BONUS_ITEM_TYPE_BLACK_SOUL == selectItemType)
+        {
+            bonusGoodsInfo.transform.FindChild("Sprite (Icon)").GetComponent<UISprite>().spriteName = "Icon_BlackSoul";
+        }
+        else if (BONUS_ITEM_TYPE_RED_SOUL == selectItemType)
+        {
+            bonusGoodsInfo.transform.FindChild("Sprite (Icon)").GetComponent<UISprite>().spriteName = "Icon_RedSoul";
+        }
+        bonusGoodsInfo.transform.FindChild("Label (Amount)").GetComponent<UILabel>().text = "[f0ebdc]" + bonusGoodsAmount.ToString();
+        bonusGoodsInfo.transform.FindChild("Label (Amount)").transform.localScale = new Vector3(25, 25, 25);
+        bonusGoodsInfo.gameObject.SetActive(true);
+
+        AudioManager.GetSharedInstance().PlaySoundWithName(Constants.SOUND_GAIN_ITEM_CLEAR);
+
+        yield return new WaitForSeconds(ShowInfoTime);
+        bonusGoodsInfo.gameObject.SetActive(false);
+
+        yield return new WaitForSeconds(0.5f);
+        if (GIS.GetSelectedFriendID() != string.Empty)
+        {
+            GIS.PostGoodsInfoToServer("http://203.0.113.10/tarak/CommonTable1111.php", 0, 20, 0, "ClearGashaponManager.cs -> ShowBonusInfo");
+            bonusFriendInfo.gameObject.SetActive(true);
+            yield return new WaitForSeconds(ShowInfoTime);
+
+            bonusFriendInfo.gameObject.SetActive(false);
+            yield return new WaitForSeconds(0.5f);
+        }
+
+        buttonGoMain_1.gameObject.SetActive(true);
+        buttonRestart_1.gameObject.SetActive(true);
+    }
+
+    IEnumerator RunRoulette()
+    {
+        float randVal = UnityEngine.Random.value;
+        float movingLength = 0;
+        int multipleNum = 0;
+        if (randVal < 0.25f)
+        {
+            multipleNum = 1;
+            movingLength = -4510;
+        }
+        else if (randVal < 0.75f)
+        {
+            multipleNum = 2;
+            movingLength = -4620;
+        }
+        else if (randVal < 0.95f)
+        {
+            multipleNum = 3;
+            movingLength = -4730;
+        }
+        else
+        {
+            multipleNum = 4;
+            movingLength = -4840;
+        }
+
+        AudioManager.GetSharedInstance().PlaySoundWithName(Constants.SOUND_SLOT_SPIN);
+        TweenManager.GetSharedInstance().PositionEase(GameObject.Find("LongPanelObject").gameObject, TweenManager.EaseType.EaseInOutCirc, new Vector3(0, movingLength, 0), DURATION_GASHA_ROTATE, true);
+        isRouletteEnded = false;
+        yield return new WaitForSeconds(DURATION_GASHA_ROTATE);
+        AudioManager.GetSharedInstance().PlaySoundWithName(Constants.SOUND_SLOT_STOP);
+        isRouletteEnded = true;
+
+        string GoodsType = string.Empty;
+        if ((BONUS_ITEM_TYPE_GOLD_MINI == selectItemType) || (BONUS_ITEM_TYPE_GOLD_BIG == selectItemType))
+        {
+            GoodsType = listKoreanMessage[1];
+        }
+        else if (BONUS_ITEM_TYPE_BLACK_SOUL == selectItemType)
+        {
+            GoodsType = listKoreanMessage[2];
+        }
+        else if (BONUS_ITEM_TYPE_RED_SOUL == selectItemType)
+        {
+            GoodsType = listKoreanMessage[3];
+        }
+        popupGashapon.transform.FindChild("Label (Info)").GetComponent<UILabel>().text = "[f0ebdc]" + listKoreanMessage[4];
+        popupGashapon.transform.FindChild("Label (Info)").gameObject.SetActive(true);
+        panelNumber.transform.FindChild("Sprite (Ui_Line)").gameObject.SetActive(true);
+    }
+
+    void ProcessButtonYes(GameObject sender)
+    {
+        Debug.Log("ClearGashaponManager ProcessButtonYes");
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+
+        if (GIS.GetRedSoul() >= PRICE_RED_SOUL_GASHA)
+        {
+            buttonYes.gameObject.SetActive(false);
+            buttonNo.gameObject.SetActive(false);
+            popupGashapon.transform.FindChild("Sprite (Ui_TextLine)").gameObject.SetActive(false);
+            popupGashapon.transform.FindChild("Label").gameObject.SetActive(false);
+            RedSoulInfo.GetComponentInChildren<UILabel>().text = "[f0ebdc]" + (GIS.GetRedSoul() - PRICE_RED_SOUL_GASHA).ToString();
+
+            StartCoroutine(RunRoulette());
+        }
+        else
+        {
+            popupGashapon.gameObject.SetActive(false);
+        }
+    }
+
+    void SetShopPopupInfo()
+    {
+        for (int i = 0; i < 6; ++i)
+        {
+            ((Transform)listButtonBuy[i].transform.FindChild("Label (Amount)")).GetComponent<UILabel>().text = "[f0ebdc]" + "x" + GameInformationStorage.GetSharedInstance().GetRedSoulInAppGoodsInfo(i).nEventReward.ToString();
+            ((Transform)listButtonBuy[i].transform.FindChild("Label (Price)")).GetComponent<UILabel>().text = GameInformationStorage.GetSharedInstance().GetRedSoulInAppGoodsInfo(i).nEventPrice.ToString() + " " + listKoreanMessage[15];
+
+            if (GIS.GetRedSoulInAppGoodsInfo(i).nEventType == 0)
+            {
+                ((Transform)listButtonBuy[i].transform.FindChild("Sprite (Btn_Tab02)")).GetComponent<UISprite>().spriteName = "Btn_Tab02";
+                ((Transform)listButtonBuy[i].transform.FindChild("BonusEventUI")).gameObject.SetActive(false);
+                ((Transform)listButtonBuy[i].transform.FindChild("DiscountEventUI")).gameObject.SetActive(false);
+            }
+            else if (GIS.GetRedSoulInAppGoodsInfo(i).nEventType == 1)
+            {
+                ((Transform)listButtonBuy[i].transform.FindChild("Sprite (Btn_Tab02)")).GetComponent<UISprite>().spriteName = "Btn_TabSale01";
+                ((Transform)listButtonBuy[i].transform.FindChild("BonusEventUI")).gameObject.SetActive(false);
+                ((Transform)listButtonBuy[i].transform.FindChild("DiscountEventUI/Label")).GetComponent<UILabel>().text = GIS.GetRedSoulInAppGoodsInfo(i).nEventRate.ToString() + "% OFF";
+                ((Transform)listButtonBuy[i].transform.FindChild("DiscountEventUI/Sprite (Ui_Sale)")).GetComponent<UISprite>().spriteName = "Ui_Sale" + GIS.GetRedSoulInAppGoodsInfo(i).nOriginIndex;
+                ((Transform)listButtonBuy[i].transform.FindChild("DiscountEventUI/Sprite (Ui_Sale)")).GetComponent<UISprite>().MakePixelPerfect();
+                ((Transform)listButtonBuy[i].transform.FindChild("DiscountEventUI")).gameObject.SetActive(true);
+            }
+            else if (GIS.GetRedSoulInAppGoodsInfo(i).nEventType == 2)
+            {
+                ((Transform)listButtonBuy[i].transform.FindChild("Sprite (Btn_Tab02)")).GetComponent<UISprite>().spriteName = "Btn_Tab02";
+                ((Transform)listButtonBuy[i].transform.FindChild("BonusEventUI/Label")).GetComponent<UILabel>().text = "[f0ebdc]+" + GIS.GetRedSoulInAppGoodsInfo(i).nEventRate.ToString() + "%";
+                ((Transform)listButtonBuy[i].transform.FindChild("BonusEventUI")).gameObject.SetActive(true);
+                ((Transform)listButtonBuy[i].transform.FindChild("DiscountEventUI")).gameObject.SetActive(false);
+            }
+        }
+    }
+
+    void ProcessButtonNo(GameObject sender)
+    {
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+        popupGashapon.gameObject.SetActive(false);
+        RedSoulInfo.gameObject.SetActive(false);
+
+        buttonGoMain_1.gameObject.SetActive(true);
+        buttonRestart_1.gameObject.SetActive(true);
+        bonusGoodsInfo.gameObject.SetActive(true);
+    }
+
+    void ProcessButtonCancel(GameObject sender)
+    {
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+        popupShop.gameObject.SetActive(false);
+        popupGashapon.gameObject.SetActive(true);
+    }
+
+    void ProcessButtonBack(GameObject sender)
+    {
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+        popupShop.transform.FindChild("Label (ListPage)").GetComponent<UILabel>().text = "[f0ebdc]1 / 2";
+        buttonBack.gameObject.SetActive(false);
+        buttonNext.gameObject.SetActive(true);
+        for (int i = 0; i < 6; ++i)
+        {
+            if (i < 3)
+                listButtonBuy[i].gameObject.SetActive(true);
+            else
+                listButtonBuy[i].gameObject.SetActive(false);
+        }
+    }
+
+    void ProcessButtonNext(GameObject sender)
+    {
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+        popupShop.transform.FindChild("Label (ListPage)").GetComponent<UILabel>().text = "[f0ebdc]2 / 2";
+        buttonBack.gameObject.SetActive(true);
+        buttonNext.gameObject.SetActive(false);
+        for (int i = 0; i < 6; ++i)
+        {
+            if (i < 3)
+                listButtonBuy[i].gameObject.SetActive(false);
+            else
+                listButtonBuy[i].gameObject.SetActive(true);
+        }
+    }
+
+    void ProcessButtonOk(GameObject sender)
+    {
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+        popupOk.gameObject.SetActive(false);
+        popupGashapon.gameObject.SetActive(true);
+    }
+
+    void ProcessButtonMissGoodsOk(GameObject sender)
+    {
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+        popupMissGoodsOk.gameObject.SetActive(false);
+        if (isReservedGoMain)
+        {
+            SceneManager.Instance._nextScene = SceneManager.SceneType.SCENE_MENU;
+            SceneManager.Instance.LoadScene(SceneManager.SceneType.SCENE_LOAD);
+
+            GameInformationStorage.GetSharedInstance().SetPrevStageResult(Constants.PREVIOUS_STAGE_RESULT.CLEAR);
+        }
+    }
+
+    void ProcessButtonBuy(GameObject sender)
+    {
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+        buyItemIndex = int.Parse(((UnityEngine.Object)sender).name.Replace("ButtonBuy", string.Empty));
+        int itemAmount = GIS.GetRedSoulInAppGoodsInfo(buyItemIndex).nEventReward;
+        popupInAppConfirm.transform.FindChild("Label").GetComponent<UILabel>().text = "[f0ebdc]" + listKoreanMessage[10] + " " + listButtonBuy[buyItemIndex].transform.FindChild("Label (Price)").GetComponent<UILabel>().text
+            + "\n" + listKoreanMessage[3] + itemAmount + listKoreanMessage[8] + listKoreanMessage[11];
+
+        popupShop.gameObject.SetActive(false);
+        popupInAppConfirm.gameObject.SetActive(true);
+    }
+
+    void ProcessButtonInAppNo(GameObject sender)
+    {
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+        popupInAppConfirm.gameObject.SetActive(false);
+        popupShop.gameObject.SetActive(true);
+    }
+
+    void ProcessButtonInAppYes(GameObject sender)
+    {
+    }
+
+    void ProcessButtonSkip(GameObject sender, bool isPressed)
+    {
+        if (isPressed)
+        {
+            Time.timeScale = 2.0f;
+        }
+        else
+        {
+            Time.timeScale = 1.0f;
+        }
+    }
+
+    public void ActiveMissGoodsPopup()
+    {
+        popupMissGoodsOk.gameObject.SetActive(true);
+    }
+
+    void ProcessButtonGoMain_1(GameObject sender)
+    {
+        Debug.Log("ProcessButtonGoMain_1");
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+
+        bonusGoodsInfo.gameObject.SetActive(false);
+
+        SceneManager.Instance._nextScene = SceneManager.SceneType.SCENE_MENU;
+        SceneManager.Instance.LoadScene(SceneManager.SceneType.SCENE_LOAD);
+    }
+
+    void ProcessButtonGoMain_2(GameObject sender)
+    {
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+        popupGashapon.gameObject.SetActive(false);
+    }
+
+    void ProcessButtonRestart_1(GameObject sender)
+    {
+        Debug.Log("ProcessButtonRestart_1");
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+        PostGoodsInfoToServer("http://203.0.113.10/tarak/CommonTable1111.php", true, false, "ClearGashaponManager.cs -> ProcessButtonRestart_1");
+        RestartGame();
+    }
+
+    void ProcessButtonRestart_2(GameObject sender)
+    {
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+        PostGoodsInfoToServer("http://203.0.113.10/tarak/CommonTable1111.php", true, true, "ClearGashaponManager.cs -> ProcessButtonRestart_2");
+        RestartGame();
+    }
+
+    void RestartGame()
+    {
+        PostChangedInfoToServer();
+        GIS.SetSelectedFriendID(string.Empty);
+        if (GIS.GetGameType() == Constants.GAME_TYPE.TIMEATTACK)
+        {
+            GIS.SetCurrentDifficulty((int)Constants.GAME_DIFFICULTY.EASY);
+            GIS.SetCurrentDungeonForDifficulty(GIS.GetStageDifficulty(), -2);
+            GIS.SetCurrentStageForDifficulty(GIS.GetStageDifficulty(), -2);
+        }
+        else if (GIS.GetGameType() == Constants.GAME_TYPE.WAVEGAME)
+        {
+            GIS.SetCurrentDifficulty((int)Constants.GAME_DIFFICULTY.HARD);
+            GIS.SetCurrentDungeonForDifficulty(GIS.GetStageDifficulty(), -1);
+            GIS.SetCurrentStageForDifficulty(GIS.GetStageDifficulty(), -1);
+        }
+        if (false == GIS.GetIsMultiGame())
+        {
+            SceneManager.Instance._nextScene = SceneManager.SceneType.SCENE_GAME;
+            SceneManager.Instance.LoadScene(SceneManager.SceneType.SCENE_LOAD);
+        }
+    }
+
+    void ProcessButtonQuitNo(GameObject sender)
+    {
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+        popupQuit.gameObject.SetActive(false);
+    }
+    void ProcessButtonQuitYes(GameObject sender)
+    {
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+        Application.Quit();
+    }
+    ///////////////////////[결제]
+    public void RunProcessPaymentByResult(bool isPaySuccess)
+    {
+        popupOk.transform.FindChild("Label").GetComponent<UILabel>().text = "[f0ebdc]" + listKoreanMessage[4];
+        popupOk.gameObject.SetActive(true);
+        if (isPaySuccess)
+        {
+            GIS.PostGoodsInfoToServer("http://203.0.113.10/tarak/CommonTable1111.php", 0, 0, buyAmount);
+            PostPaymentLogInfoToServer("http://203.0.113.10/tarak/purchaselog.php", buyAmount);
+            popupOk.transform.FindChild("Label").GetComponent<UILabel>().text = "[f0ebdc]" + listKoreanMessage[13];
+        }
+        else
+        {
+            buyAmount = 0;
+            popupOk.transform.FindChild("Label").GetComponent<UILabel>().text = "[f0ebdc]" + listKoreanMessage[12];
+            popupOk.gameObject.SetActive(true);
+        }
+    }
+
+    private void PostPaymentLogInfoToServer(string url, int payCode)
+    {
+        Hashtable hs = new Hashtable();
+        WWWForm form = new WWWForm();
+
+        hs.Add("id", GameInformationStorage.GetSharedInstance().GetUserID());
+        hs.Add("purchase", payCode);
+
+        Hashtable resultHs = new Hashtable();
+        resultHs.Add("0", hs);
+        string jsonString = JSONPaser.Encoding(resultHs);
+
+        form.AddField("datas", Encoder.AES_encrypt(jsonString));
+        WWW req = new WWW(url, form);
+
+        StartCoroutine(WaitForPaymentLogInfo(req, payCode));
+    }
+
+    IEnumerator WaitForPaymentLogInfo(WWW www, int payCode)
+    {
+        yield return www;
+        string responseString = Encoder.AES_decrypt(www.text);
+        if (responseString != "ok")
+        {
+            if (paymentLogCounter == 0)
+            {
+                PostPaymentLogInfoToServer("http://203.0.113.10/tarak/purchaselog.php", payCode);
+                paymentLogCounter = paymentLogCounter + 1;
+            }
+            else
+            {
+                paymentLogCounter = 0;
+            }
+        }
+    }
+    ///////////////////////[보너스 재화]
+    void SetBonusItem()
+    {
+        float bonusVal = UnityEngine.Random.value;
+        int dungeonLevel = GetDungeonLevel();
+        float bonusMultipleVal = 0.0f;
+
+        bonusMultipleVal = Constants.bonusValOfDifficulty[GIS.GetStageDifficulty()];
+
+        if (bonusVal < 0.75f)
+        {
+            selectItemType = BONUS_ITEM_TYPE_GOLD_MINI;
+            bonusGoodsAmount = UnityEngine.Random.Range(25, 30);
+            bonusGoodsAmount = (int)(bonusGoodsAmount * bonusMultipleVal * dungeonLevel);
+            int plusGold = ((int)DefineManager.Instance().GetDefine(DefineType.UserGold)) + bonusGoodsAmount;
+            DefineManager.Instance().SetDefine(DefineType.UserGold, plusGold);
+
+            GIS.ReloadData();
+        }
+        else if (bonusVal < 0.95f)
+        {
+            selectItemType = BONUS_ITEM_TYPE_BLACK_SOUL;
+            bonusGoodsAmount = UnityEngine.Random.Range(10, 13);
+            bonusGoodsAmount = (int)(bonusGoodsAmount * bonusMultipleVal * dungeonLevel);
+            int plusBlackSoul = ((int)DefineManager.Instance().GetDefine(DefineType.UserBlackSoul)) + bonusGoodsAmount;
+            DefineManager.Instance().SetDefine(DefineType.UserBlackSoul, plusBlackSoul);
+
+            GIS.ReloadData();
+        }
+        else if (bonusVal < 0.98f)
+        {
+            selectItemType = BONUS_ITEM_TYPE_GOLD_BIG;
+            bonusGoodsAmount = UnityEngine.Random.Range(60, 70);
+            bonusGoodsAmount = (int)(bonusGoodsAmount * bonusMultipleVal * dungeonLevel);
+            int plusGold = ((int)DefineManager.Instance().GetDefine(DefineType.UserGold)) + bonusGoodsAmount;
+            DefineManager.Instance().SetDefine(DefineType.UserGold, plusGold);
+
+            GIS.ReloadData();
+        }
+        else
+        {
+            selectItemType = BONUS_ITEM_TYPE_RED_SOUL;
+            bonusGoodsAmount = UnityEngine.Random.Range(1, 10);
+            bonusGoodsAmount = (int)(bonusGoodsAmount * bonusMultipleVal * dungeonLevel);
+            int plusRedSoul = ((int)DefineManager.Instance().GetDefine(DefineType.UserRedSoul)) + bonusGoodsAmount;
+            DefineManager.Instance().SetDefine(DefineType.UserRedSoul, plusRedSoul);
+
+            GIS.ReloadData();
+        }
+    }
+
+    int GetDungeonLevel()
+    {
+        int DungeonLevel = 0;
+        int selectedStage = GIS.GetSelectedDungeonStage();
+        int selectedDungeon = GIS.GetSelectedDungeonIndex();
+        if (Constants.GAME_TYPE.STAGE == GIS.GetGameType())
+        {
+            DungeonLevel = (selectedStage * 9) + selectedDungeon + 1;
+        }
+        else if (Constants.GAME_TYPE.WAVEGAME == GIS.GetGameType())
+        {
+            DungeonLevel = (int)(Constants.waveRewardLevelBaseVal + (Constants.waveRewardMultipleVal * GIS.GetLastMonsterGroup()));
+        }
+        else if (Constants.GAME_TYPE.TIMEATTACK == GIS.GetGameType())
+        {
+            DungeonLevel = (int)(Constants.timeAttackRewardLevelBaseVal + (Constants.timeAttackRewardMultipleVal * (float)GIS.GetMonsterKillCntForTimeAttack()));
+        }
+
+        return DungeonLevel;
+    }
+
+    void SetAndShowRedSoulInfo()
+    {
+        RedSoulInfo.gameObject.SetActive(true);
+        RedSoulInfo.GetComponentInChildren<UILabel>().text = "[f0ebdc]" + GIS.GetRedSoul();
+    }
+
+    public void SetRedSoulInfo()
+    {
+        if (RedSoulInfo.gameObject.activeSelf)
+        {
+            RedSoulInfo.GetComponentInChildren<UILabel>().text = "[f0ebdc]" + GIS.GetRedSoul();
+        }
+    }
+
+    public void PostGoodsInfoToServer(string url, bool isFinalPost, bool isEnchantGasha, string goodsType ="", int multipleNum = 1, string callPos = "")
+    {
+    }
+
+    public IEnumerator WaitForGoodsInfo(WWW www, bool isFinalPost, bool isEnchantGasha, string GoodsType,int multipleNum, int plusGold, int plusBlackSoul, int plusRedSoul, string callPos)
+    {
+        yield return new WaitForSeconds(0);
+    }
+
+    private void PostPotionInfo()
+    {
+        PostPotionInfoToServer("http://203.0.113.10/tarak/CommonItemTable.php", 0);
+        PostPotionInfoToServer("http://203.0.113.10/tarak/CommonItemTable.php", 1);
+    }
+
+    public void PostPotionInfoToServer(string url, int potionIndex)
+    {
+    }
+
+    public IEnumerator WaitForPotionInfo(WWW www)
+    {
+        yield return new WaitForSeconds(0);
+    }
+
+    public void PostStageInfoToServer(string url)
+    {
+    }
+
+   public IEnumerator WaitForStageInfo(WWW www)
+    {
+        yield return new WaitForSeconds(0);
+    }
+
+    public void PostChangedInfoToServer()
+    {
+        PostStageInfoToServer("http://203.0.113.10/tarak/CommonTable.php");
+        PostPotionInfo();
+    }
+}

@@ -1,0 +1,68 @@
+using UnityEngine;
+using System;
+using System.Xml;
+using System.Collections.Generic;
+
+/// <summary>
+/// Created on demand and kept across scene loads so it survives the switch into and out of the
+/// loading scene.
+/// </summary>
+public class LoadSceneManager : MonoBehaviour {
+	public AsyncOperation asyncOper;
+	
+	string tipMassage = string.Empty;
+	
+	static LoadSceneManager sharedInstance = null;
+	
+	public static LoadSceneManager GetSharedInstance()
+	{
+		// If an object named "LoadSceneManager" already exists but was not made here, no new one
+		// is created and this returns null.
+		if( null == sharedInstance && null == GameObject.Find( "LoadSceneManager" ) )
+		{
+			GameObject go = new GameObject();
+			go.name = "LoadSceneManager";
+			sharedInstance = go.AddComponent<LoadSceneManager>();
+			DontDestroyOnLoad(go);
+		}
+		return sharedInstance;
+	}
+	void Start()
+	{
+		Debug.Log("LoadSceneManager Start");
+		Time.timeScale = 1f;
+		LoadTips();
+		GameInformationStorage.GetSharedInstance().PostGoodsInfoToServer("http://203.0.113.10/game/CommonTable1111.php", 0, 0, 0, "LoadSceneManager.cs -> Start()");
+	}
+	void Update()
+	{
+		// Looks the label up by name every frame, so the loading scene must contain an object
+		// named "Label (Tip)" with a UILabel or this throws each frame.
+		GameObject.Find("Label (Tip)").GetComponent<UILabel>().text = tipMassage;
+	}
+	void LoadTips()
+	{
+		// Load Tip
+		string beginFile = "InformationXML/Tips";
+		TextAsset textAsset = (TextAsset)Resources.Load( beginFile );
+		XmlDocument dropDoc = new XmlDocument();
+		dropDoc.LoadXml(textAsset.text);
+		string tagName = "Tips";
+		XmlNodeList xmlTips = dropDoc.GetElementsByTagName(tagName);
+		
+		List<string> tipList = new List<string>();
+		// Every child of every Tips element becomes one tip; if there are none, the index below
+		// throws because Range(0, 0) returns 0 on an empty list.
+		foreach( XmlNode node in xmlTips ) 
+		{
+			XmlNodeList stageList = node.ChildNodes;
+			foreach( XmlNode list in stageList ) 
+			{
+				tipList.Add(list.InnerText);	
+			}
+		}
+		// Random.Range with int arguments excludes the upper bound, so with 5 tips the index is 0
+		// to 4.
+		tipMassage = "[f0ebdc]" + tipList[UnityEngine.Random.Range(0, tipList.Count)];
+	}
+}

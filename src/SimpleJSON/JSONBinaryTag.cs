@@ -1,0 +1,18 @@
+using System;
+
+namespace SimpleJSON
+{
+	/// <summary>
+	/// Numbering starts at 1. The values are written into binary data, so they must not change.
+	/// </summary>
+	public enum JSONBinaryTag
+	{
+		Array = 1	,
+		Class = 2,
+		Value = 3,
+		IntValue = 4,
+		DoubleValue = 5,
+		BoolValue = 6,
+		FloatValue = 7,
+	}
+}
