@@ -9,7 +9,7 @@ using System.Collections.Generic;
 /// Singleton holding one AudioSource per string key on child objects. For enum entries, the key is
 /// the enum name, e.g. "BGM_Menu".
 /// </summary>
-public class AudioManager1 : MonoBehaviour
+public class AudioManager : MonoBehaviour
 {
     #region 변수
 
@@ -38,7 +38,7 @@ public class AudioManager1 : MonoBehaviour
 
     #region private
 
-    private static AudioManager1 _audioManager;
+    private static AudioManager _audioManager;
     private static Dictionary<string, AudioSource> _audioSourceDictionary;
 
     private bool _isBGMOn = true;
@@ -46,20 +46,27 @@ public class AudioManager1 : MonoBehaviour
 
     private BGMType _currentBGMType = BGMType.BGM_Empty;
 
+    // File names of the BGM clips that Init registers, as PlayBGM(string) callers name them.
+    private static readonly Dictionary<string, BGMType> _bgmFileNames = new Dictionary<string, BGMType>
+    {
+        { "FW_PreGame_Extended_Version", BGMType.BGM_Menu },
+        { "FW_InGame_Mastered", BGMType.BGM_Play },
+    };
+
     #endregion
 
     /// <summary>
     /// On first call it creates a GameObject that survives scene loads. The static dictionary must
     /// exist before Init fills it.
     /// </summary>
-    public static AudioManager1 GetSharedInstance()
+    public static AudioManager GetSharedInstance()
     {
         if (_audioManager == null)
         {
             GameObject generatedGameObject = new GameObject();
             generatedGameObject.name = "AudioManager";
-            generatedGameObject.AddComponent<AudioManager1>();
-            _audioManager = generatedGameObject.GetComponent<AudioManager1>();
+            generatedGameObject.AddComponent<AudioManager>();
+            _audioManager = generatedGameObject.GetComponent<AudioManager>();
             _audioSourceDictionary = new Dictionary<string, AudioSource>();
             // PlaySimpleSound reuses this source on the manager itself for one-shots.
             generatedGameObject.AddComponent<AudioSource>();
@@ -97,25 +104,88 @@ public class AudioManager1 : MonoBehaviour
     public void SetBGMOn(bool isOn)
     {
         _isBGMOn = isOn;
-          if (_isBGMOn)
+        DefineManager.Instance().SetDefine(DefineType.BGM, isOn ? "on" : "off");
+
+        // Before any track was asked for there is nothing to resume or stop.
+        if (_currentBGMType == BGMType.BGM_Empty)
+            return;
+
+        AudioSource source = _audioSourceDictionary[_currentBGMType.ToString()];
+        if(source.clip == null)
         {
-            PlayBGM(_currentBGMType);
+            Debug.Log("key : " + _currentBGMType.ToString() + "\tAudioClip is null");
+            return;
         }
+
+        if (_isBGMOn)
+            source.Play();
         else
-        {
-            AudioSource source = _audioSourceDictionary[_currentBGMType.ToString()];
-            if(source.clip == null)
-            {
-                Debug.Log("key : " + _currentBGMType.ToString() + "\tAudioClip is null");
-                return;
-            }
             source.Stop();
-        }
     }
 
     public void SetSEOn(bool isOn)
     {
         _isSEOn = isOn;
+        DefineManager.Instance().SetDefine(DefineType.SoundEffect, isOn ? "on" : "off");
+    }
+
+    public bool IsBGMOn()
+    {
+        return _isBGMOn;
+    }
+
+    public bool IsSEOn()
+    {
+        return _isSEOn;
+    }
+
+    /// <summary>
+    /// The name is the file name of a BGM clip that Init registers.
+    /// </summary>
+    public void PlayBGM(string bgmName)
+    {
+        PlayBGM(_bgmFileNames[bgmName]);
+    }
+
+    public void StopAllBGM()
+    {
+        foreach (BGMType type in _bgmFileNames.Values)
+            _audioSourceDictionary[type.ToString()].Stop();
+    }
+
+    /// <summary>
+    /// Lowers the named BGM while a scene plays over it (false) and restores it (true).
+    /// </summary>
+    public void ControllBGMVolume(string bgmName, bool isNormal)
+    {
+        _audioSourceDictionary[_bgmFileNames[bgmName].ToString()].volume = isNormal ? 1f : 0.3f;
+    }
+
+    /// <summary>
+    /// A sound effect by its file name under Sounds/SE, registered on first use and played only while
+    /// SE is on.
+    /// </summary>
+    public void PlaySoundWithName(string soundName)
+    {
+        if (!_audioSourceDictionary.ContainsKey(soundName))
+            Add2DAudioClip("Sounds/SE/" + soundName, soundName);
+
+        if (_isSEOn)
+            PlayAudioSource(soundName);
+    }
+
+    public void StopSoundWithName(string soundName)
+    {
+        if (_audioSourceDictionary.ContainsKey(soundName))
+            StopAudioSource(soundName);
+    }
+
+    /// <summary>
+    /// The counting sound of the result boards, stopped with StopSoundWithName("Increase_Number").
+    /// </summary>
+    public void PlayIncreaseNumberSound()
+    {
+        PlaySoundWithName("Increase_Number");
     }
 
     public void PlayBGM(BGMType type)
@@ -138,10 +208,13 @@ public class AudioManager1 : MonoBehaviour
         if (_currentBGMType == type)
             return;
 
+        // The track is recorded even with BGM off, so that SetBGMOn(true) resumes it.
+        if (_currentBGMType != BGMType.BGM_Empty)
+            _audioSourceDictionary[_currentBGMType.ToString()].Stop();
+        _currentBGMType = type;
+
        if (_isBGMOn)
         {
-            // The current type changes only while BGM is on. With BGM off the request is dropped.
-            _currentBGMType = type;
             source.Play();
         }
     }

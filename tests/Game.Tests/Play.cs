@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Drives the game as the Player does: scenes through its builder, taps, frames.</summary>
+public static class Play
+{
+	public static readonly List<string> Log = new List<string>();
+
+	static Play() { Debug.Logged += line => Log.Add(line); }
+
+	/// <summary>A fresh start: empty scene and save, English text; then the saved values given, then the scene loaded.</summary>
+	public static void Start(string scene, params (DefineType key, object value)[] save)
+	{
+		Engine.Reset();
+		PlayerPrefs.DeleteAll();
+		Log.Clear();
+		Constants.SystemLanguage = Constants.Language.English;
+		ScriptManager.Instance.LoadLanguageData();
+		SceneBuilder.Register();
+		foreach (var pair in save) DefineManager.Instance().SetDefine(pair.key, pair.value);
+		Load(scene);
+	}
+
+	public static void Load(string scene)
+	{
+		Application.LoadLevel(scene);
+		Engine.RunFrame();
+		Engine.RunFrame();
+	}
+
+	public static GameObject Find(string path)
+	{
+		GameObject go = Engine.Find(path);
+		Assert.True(go != null, "no active object at " + path);
+		return go;
+	}
+
+	public static void Click(string path) { Assert.True(UICamera.Click(Find(path)), "disabled: " + path); Engine.RunFrame(); }
+
+	public static void Wait(float seconds) { Engine.RunSeconds(seconds); }
+
+	/// <summary>Runs frames until the scene is loaded, at most the given seconds.</summary>
+	public static void WaitForScene(string scene, float seconds = 10f)
+	{
+		for (int i = 0; i < seconds * 60 && Application.loadedLevelName != scene; i++) Engine.RunFrame();
+		Assert.Equal(scene, Application.loadedLevelName);
+	}
+
+	public static T Get<T>(string path) where T : Component { return Find(path).GetExistingComponent<T>(); }
+
+	public static string Text(string path) { return Get<UILabel>(path).text; }
+}
