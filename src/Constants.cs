@@ -14,6 +14,50 @@ public class Constants
 		Korean,
 	}
 
+	// STAGE is the stage game under its older name.
+	public enum GAME_TYPE
+	{
+		STAGEGAME,
+		STAGE = STAGEGAME,
+		WAVEGAME,
+		TIMEATTACK,
+	}
+
+	public enum GAME_DIFFICULTY
+	{
+		EASY,
+		NORMAL,
+		HARD,
+	}
+
+	public enum MONSTERTYPE
+	{
+		MONSTER_TYPE_NORMAL,
+		MONSTER_TYPE_ELITE,
+		MONSTER_TYPE_MID_BOSS,
+		MONSTER_TYPE_BOSS,
+	}
+
+	public enum PREVIOUS_STAGE_RESULT
+	{
+		NONE,
+		CLEAR,
+	}
+
+	// Scores of the wave mode.
+	public const int MinimumScore		= 1000;
+	public const int StageClearPoint	= 5000;
+
+	// Length of each act's stage along x, for the progress bar.
+	public static readonly float[] stageLength = { 3000f, 3000f, 3000f, 3000f, 3000f };
+
+	// Reward multiplier of the clear bonus per difficulty, and the reward level of the game modes.
+	public static readonly float[] bonusValOfDifficulty = { 1.0f, 1.5f, 2.0f };
+	public const float waveRewardLevelBaseVal			= 5f;
+	public const float waveRewardMultipleVal			= 2f;
+	public const float timeAttackRewardLevelBaseVal		= 5f;
+	public const float timeAttackRewardMultipleVal		= 0.5f;
+
 	// Set from the saved Language define at the logo scene and by the language buttons.
 	public static Language SystemLanguage = Language.English;
 

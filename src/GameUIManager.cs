@@ -1297,8 +1297,8 @@ public class GameUIManager : MonoBehaviour
         SceneManager.Instance.LoadScene(SceneManager.SceneType.SCENE_CLEAR_BONUS);
 
         //클리어 미션 요청 예약
-        TodayMissionManager.GetSharedInstance().SetStageClearMissionInfo();
-        TodayMissionManager.GetSharedInstance().SetGettingBlackSoulMissionInfo(GameStageManager.GetSharedInstance().GetAddingBlackSoulInGame());       
+        MissionManager.Instance().ClearStage();
+        MissionManager.Instance().GetBlackSoul(GameStageManager.GetSharedInstance().GetAddingBlackSoulInGame());       
         SoundEffectManager.GetSharedInstance().ClearListMonsterSoundAnimEventLog();
 
         PostEvolveMonsterKillMissionProgressToServer();
@@ -1429,8 +1429,8 @@ public class GameUIManager : MonoBehaviour
             GIS.SetPrevStageResult(Constants.PREVIOUS_STAGE_RESULT.CLEAR);
             SceneManager.Instance.LoadScene(SceneManager.SceneType.SCENE_CLEAR_BONUS);
             //클리어 미션 요청 예약
-            TodayMissionManager.GetSharedInstance().SetStageClearMissionInfo();
-            TodayMissionManager.GetSharedInstance().SetGettingBlackSoulMissionInfo(GameStageManager.GetSharedInstance().GetAddingBlackSoulInGame());
+            MissionManager.Instance().ClearStage();
+            MissionManager.Instance().GetBlackSoul(GameStageManager.GetSharedInstance().GetAddingBlackSoulInGame());
             SoundEffectManager.GetSharedInstance().ClearListMonsterSoundAnimEventLog();
         }
     }

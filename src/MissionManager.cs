@@ -138,6 +138,25 @@ public class MissionManager : MonoBehaviour
 	{
 		return currentMission;
 	}
+
+	/// <summary>
+	/// Whether today's mission (0 easy, 1 normal, 2 hard) has reached its "complete" count.
+	/// </summary>
+	public bool GetIsClearTodayMission(int index)
+	{
+		int[] missionIndex = { currentMission.EasyIndex, currentMission.NormalIndex, currentMission.HardIndex };
+		int[] progress = { currentMission.EasyProgress, currentMission.NormalProgress, currentMission.HardProgress };
+		return progress[index] >= int.Parse(ScriptManager.Instance.GetMissionDictionary(missionIndex[index])["complete"]);
+	}
+
+	/// <summary>
+	/// Whether today's mission (0 easy, 1 normal, 2 hard) has had its reward claimed.
+	/// </summary>
+	public bool GetIsRewardTodayMission(int index)
+	{
+		bool[] rewarded = { currentMission.EasyAlreadyReward, currentMission.NormalAlreadyReward, currentMission.HardAlreadyReward };
+		return rewarded[index];
+	}
 	
 	/// <summary>
 	/// Counts enchant steps only while the easy mission is of type "Weapon" and not yet complete. A

@@ -96,7 +96,7 @@ public class SkillPanelManager : MonoBehaviour
     {
         _pageLabel.text = string.Concat(_currentIndex+1," / ",_maxCount);
         int skillLevel =0; 
-        if(GIS.GetCurrentCharacterType()==GameInformationStorage.CharacterType.AMOS){
+        if(GIS.GetCurrentCharacterType()==CharacterType.AMOS){
             skillLevel = GIS.GetAmosSkillList()[_currentIndex];
             // Sprite names are built from a one-based index, e.g. index 1 gives "Ch01_Skill02_UI".
             _itemSprite.spriteName = "Ch01_Skill0"+(_currentIndex+1)+"_UI";
@@ -158,14 +158,14 @@ public class SkillPanelManager : MonoBehaviour
     private void ProcessBuyItemButton(GameObject sender)
     {
         int skillLevel =0; 
-        if(GIS.GetCurrentCharacterType()==GameInformationStorage.CharacterType.AMOS){
+        if(GIS.GetCurrentCharacterType()==CharacterType.AMOS){
             skillLevel = GIS.GetAmosSkillList()[_currentIndex];
         } else {
             skillLevel = GIS.GetAndraSkillList()[_currentIndex];
         }
         int label =0;
         // Same label base as SetSkillInformation, so the popup names the skill shown on the page.
-        label = (GIS.GetCurrentCharacterType()==GameInformationStorage.CharacterType.AMOS) ? 52:55;
+        label = (GIS.GetCurrentCharacterType()==CharacterType.AMOS) ? 52:55;
         label += _currentIndex;
 
         //	스킬 지급 전
@@ -214,7 +214,7 @@ public class SkillPanelManager : MonoBehaviour
     {
         GIS.UseBlackSoul(GetPriceSkill(_currentIndex));
         string skillRecord =string.Empty;
-        if(GIS.GetCurrentCharacterType()==GameInformationStorage.CharacterType.AMOS)
+        if(GIS.GetCurrentCharacterType()==CharacterType.AMOS)
         {
             // Rebuilds the saved record as comma-separated levels with the current skill raised by
             // one, e.g. levels 2,0,5 at index 1 become "2, 1, 5".
@@ -308,7 +308,7 @@ public class SkillPanelManager : MonoBehaviour
         //1단계 500+((n+1)^2)*500
         //2단계 800+((n+1)^2)*800
         //3단계 1200+((n+1)^2)*1200
-        if(GIS.GetCurrentCharacterType() == GameInformationStorage.CharacterType.AMOS) {
+        if(GIS.GetCurrentCharacterType() == CharacterType.AMOS) {
             if(index == 0) {
                 return 500 + (int)(Mathf.Pow(GIS.GetAmosSkillList()[0]+1,2f) * 500);
             } else if(index == 1) {

@@ -61,7 +61,7 @@ public class SkinPanelManager : MonoBehaviour
 			_menuSceneManager = transform.parent.parent.parent.GetComponent<MenuSceneManager>();
 		}
 
-        int skinIndex = GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == GameInformationStorage.CharacterType.AMOS ?                                           (int)DefineManager.Instance().GetDefine(DefineType.SkinAmos) :
+        int skinIndex = GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == CharacterType.AMOS ?                                           (int)DefineManager.Instance().GetDefine(DefineType.SkinAmos) :
 			                                                                                                                                                                               (int)DefineManager.Instance().GetDefine(DefineType.SkinAndra);
 		// Other stored values fall through and leave the buttons in their previous state.
 		switch(skinIndex)
@@ -97,7 +97,7 @@ public class SkinPanelManager : MonoBehaviour
     public void SetLanguage()
     {
         _titleLabel.text = ScriptManager.Instance.GetLabel(11);
-        _skinNameLabel.text = GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == GameInformationStorage.CharacterType.AMOS ? ScriptManager.Instance.GetLabel(132) :
+        _skinNameLabel.text = GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == CharacterType.AMOS ? ScriptManager.Instance.GetLabel(132) :
 			                                                                                                                                     ScriptManager.Instance.GetLabel(133);
         _unlockLabel.text   = ScriptManager.Instance.GetLabel(186);
 
@@ -109,7 +109,7 @@ public class SkinPanelManager : MonoBehaviour
     private void ProcessBuySkin(GameObject sender)
     {
         AudioManager.GetSharedInstance().PlaySoundWithName("button"); 
-        string skinName = GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == GameInformationStorage.CharacterType.AMOS ? ScriptManager.Instance.GetLabel(132) :
+        string skinName = GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == CharacterType.AMOS ? ScriptManager.Instance.GetLabel(132) :
         	                                                                                                                                 ScriptManager.Instance.GetLabel(133);
         // The popup shows a fixed price of "200"; the purchase itself happens only in the BuySkin
         // callback.
@@ -122,7 +122,7 @@ public class SkinPanelManager : MonoBehaviour
     /// </summary>
     private void BuySkin(object sender)
     {
-		if(GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == GameInformationStorage.CharacterType.AMOS) {
+		if(GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == CharacterType.AMOS) {
 			DefineManager.Instance().SetDefine(DefineType.SkinAmos,1);
 	    } else {
 			DefineManager.Instance().SetDefine(DefineType.SkinAndra,1);
@@ -142,7 +142,7 @@ public class SkinPanelManager : MonoBehaviour
 	private void ProcessEquipSkin(GameObject go)
 	{
 		AudioManager.GetSharedInstance().PlaySoundWithName("button");		
-		if(GameInformationStorage.GetSharedInstance().GetCurrentCharacterType()==GameInformationStorage.CharacterType.AMOS)
+		if(GameInformationStorage.GetSharedInstance().GetCurrentCharacterType()==CharacterType.AMOS)
 		{
 			if((int)DefineManager.Instance().GetDefine(DefineType.SkinAmos) == 1) {
 				DefineManager.Instance().SetDefine(DefineType.SkinAmos,2);				

@@ -87,7 +87,7 @@ public class TutorialManager : MonoBehaviour
 
     void StartTutorial()
     {
-        if (GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == CHARACTER_TYPE.AMOS)
+        if (GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == CharacterType.AMOS)
         {
             pointSpriteList[5].spriteName = "Ui_PlayerHp01";
 

@@ -309,7 +309,7 @@ public class UIEffect : MonoBehaviour {
 
 	public void SetEffectMissionButtons()
 	{
-		TodayMissionManager todayMissionManager = TodayMissionManager.GetSharedInstance();
+		MissionManager todayMissionManager = MissionManager.Instance();
 		// Lights up while any of the three daily missions is cleared but its reward has not been
 		// collected.
 		if(todayMissionManager.GetIsClearTodayMission(0) && !todayMissionManager.GetIsRewardTodayMission(0) ||
