@@ -193,6 +193,7 @@ public class DungeonTypePanelManager : MonoBehaviour
 		// Spends first, then saves the new unlock level, then swaps handlers so the next tap opens
 		// Normal and Hard becomes the next purchase.
 		GameInformationStorage.GetSharedInstance().UseRedSoul(this._dungeonPrice[0]);
+		this._menuSceneManager.RefreshLabel();
 
 		this._openCount = (int)DungeonType.Normal;
 		DefineManager.Instance().SetDefine(DefineType.DungeonOpen, this._openCount);
@@ -218,8 +219,8 @@ public class DungeonTypePanelManager : MonoBehaviour
 	{
 		if (GameInformationStorage.GetSharedInstance().IsHaveRedSoul(this._dungeonPrice[1]))
 		{
-			// Here the label comes first and the price second, the reverse of the Normal popup.
-			this._menuSceneManager._popupManager.SetPopupType(PopupManager.PopupType.BuyDungeon, this.BuyHardDungeon, ScriptManager.Instance.GetLabel(111), this._dungeonPrice[1].ToString("n0"), null, null, null);
+			// The price goes in the first text slot and the label in the second, as for Normal.
+			this._menuSceneManager._popupManager.SetPopupType(PopupManager.PopupType.BuyDungeon, this.BuyHardDungeon, this._dungeonPrice[1].ToString("n0"), ScriptManager.Instance.GetLabel(111), null, null, null);
 		}
 		else
 		{
@@ -234,6 +235,7 @@ public class DungeonTypePanelManager : MonoBehaviour
 	private void BuyHardDungeon(object obj)
 	{
 		GameInformationStorage.GetSharedInstance().UseRedSoul(this._dungeonPrice[1]);
+		this._menuSceneManager.RefreshLabel();
 
 		this._openCount = (int)DungeonType.Hard;
 		DefineManager.Instance().SetDefine(DefineType.DungeonOpen, this._openCount);

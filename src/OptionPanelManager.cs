@@ -185,7 +185,7 @@ public class OptionPanelManager : MonoBehaviour
                 _selectedLanguage.transform.localPosition = _languageChn.transform.localPosition;
 
                 // define 파일 설정
-                DefineManager.Instance().SetDefine(DefineType.Language, "eng");
+                DefineManager.Instance().SetDefine(DefineType.Language, "chn");
 
             }      
         }

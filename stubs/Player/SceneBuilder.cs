@@ -13,7 +13,7 @@ public static class SceneBuilder
 		{ "1.SceneTitle", () => Root<TitleSceneManager>() },
 		{ "2.ScenePrologue", () => Root<PrologueSceneManager>() },
 		{ "9.SceneLoad", () => Root<LoadingSceneManager>() },
-		{ "3.SceneMenu", () => { } },
+		{ "3.SceneMenu", BuildMenu },
 	};
 
 	/// <summary>Registers the builder with the engine.</summary>
@@ -23,6 +23,43 @@ public static class SceneBuilder
 	{
 		if (scenes.TryGetValue(name, out Action build)) build();
 		else Debug.LogError("Scene '" + name + "' is not in the build");
+	}
+
+	/// <summary>
+	/// The menu: a UI camera holding MenuSceneManager, an effect camera, and the panel prefabs with
+	/// their scripts.
+	/// </summary>
+	static void BuildMenu()
+	{
+		const string panels = "Prefebs/0_PANELS/2_MenuScene/";
+		Prefab<PopupManager>(panels + "PanelPopup");
+		Prefab<TopPanelManager>(panels + "PanelTop");
+		Prefab<CharacterStatusPanelManager>(panels + "PanelStatus");
+		Prefab<DungeonTypePanelManager>(panels + "PanelDungeonType");
+		Prefab<DungeonSelectPanelManager>(panels + "PanelDungeonSelect");
+		Prefab<ItemShopPanelManager>(panels + "PanelItemShop");
+		Prefab<EvolvePanelManager>(panels + "PanelEvolveEffect");
+		Prefab<EnchantPanelManager>(panels + "PanelEnchant");
+		Prefab<SkillPanelManager>(panels + "PanelSkill");
+		Prefab<SkinPanelManager>(panels + "PanelSkin");
+		Prefab<MissionPanelManager>(panels + "PanelMission");
+		Prefab<OptionPanelManager>(panels + "PanelOption_Global");
+		Prefab<GoodsShopPanelManager>(panels + "PanelInapp");
+
+		GameObject camera = GameObject.CreatePlaceholder("Camera");
+		camera.AddComponent<Camera>();
+		camera.AddComponent<UICamera>();
+		GameObject effectCamera = GameObject.CreatePlaceholder("EffectCamera");
+		effectCamera.AddComponent<Camera>();
+		MenuSceneManager menu = GameObject.CreatePlaceholder("MenuSceneManager", camera.transform).AddComponent<MenuSceneManager>();
+		menu._effectCamera = effectCamera;
+	}
+
+	/// <summary>The blank prefab at the path, holding its script as the real prefab would.</summary>
+	static void Prefab<T>(string path) where T : Component
+	{
+		GameObject prefab = (GameObject)Resources.Load(path);
+		if (prefab.GetExistingComponent<T>() == null) prefab.AddComponent<T>();
 	}
 
 	/// <summary>A root placeholder named after its script, with the script on it.</summary>
