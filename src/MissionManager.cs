@@ -56,13 +56,10 @@ public class MissionManager : MonoBehaviour
 	// ******** Init Method ********	
 	public void InitMissionData()
 	{
-		// Day key is year, month and day concatenated without padding, e.g. 2024-3-5 gives
-		// "202435". Different dates can therefore produce the same key, so a change of day can go
-		// unnoticed.
+		// Day key is year, month and day with zero padding, e.g. 2024-3-5 gives "20240305", so
+		// each date has its own key.
 		tempString.Remove(0, tempString.Length);
-		tempString.Append(DateTime.Today.Year);
-		tempString.Append(DateTime.Today.Month);
-		tempString.Append(DateTime.Today.Day);
+		tempString.Append(DateTime.Today.ToString("yyyyMMdd"));
 		
 		string saveDay = DefineManager.Instance().GetDefine(DefineType.MissionDay) as string;
 		string curDay = tempString.ToString();
@@ -95,9 +92,7 @@ public class MissionManager : MonoBehaviour
 		else
 		{
 			tempString.Remove(0, tempString.Length);
-			tempString.Append(DateTime.Today.Year);
-			tempString.Append(DateTime.Today.Month);
-			tempString.Append(DateTime.Today.Day);
+			tempString.Append(DateTime.Today.ToString("yyyyMMdd"));
 			
 			// The new day is stored before the missions are rolled, so the date is persisted even
 			// if a later step throws.
@@ -170,22 +165,21 @@ public class MissionManager : MonoBehaviour
 		{
 			currentMission.EasyProgress += enchantCount;
 			
-			// This save writes 0 for all three reward flags, so a reward already granted today
-			// reads back as unclaimed after the next restart. The same applies to every progress
-			// save below except GetReward.
+			// Every progress save writes the three reward flags as they are, so a reward already
+			// granted today stays claimed after a restart.
 			tempString.Remove(0, tempString.Length);
 			tempString.Append(currentMission.EasyIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.EasyProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.EasyAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.NormalIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.NormalProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.NormalAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.HardIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.HardProgress.ToString());
-			tempString.Append(",0");
+			tempString.Append(currentMission.HardAlreadyReward ? ",1" : ",0");
 		
 			DefineManager.Instance().SetDefine(DefineType.MissionData, tempString.ToString());
 		}
@@ -206,15 +200,15 @@ public class MissionManager : MonoBehaviour
 			tempString.Append(currentMission.EasyIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.EasyProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.EasyAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.NormalIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.NormalProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.NormalAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.HardIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.HardProgress.ToString());
-			tempString.Append(",0");
+			tempString.Append(currentMission.HardAlreadyReward ? ",1" : ",0");
 		
 			DefineManager.Instance().SetDefine(DefineType.MissionData, tempString.ToString());
 		}
@@ -235,15 +229,15 @@ public class MissionManager : MonoBehaviour
 			tempString.Append(currentMission.EasyIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.EasyProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.EasyAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.NormalIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.NormalProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.NormalAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.HardIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.HardProgress.ToString());
-			tempString.Append(",0");
+			tempString.Append(currentMission.HardAlreadyReward ? ",1" : ",0");
 		
 			DefineManager.Instance().SetDefine(DefineType.MissionData, tempString.ToString());
 		}
@@ -264,15 +258,15 @@ public class MissionManager : MonoBehaviour
 			tempString.Append(currentMission.EasyIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.EasyProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.EasyAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.NormalIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.NormalProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.NormalAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.HardIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.HardProgress.ToString());
-			tempString.Append(",0");
+			tempString.Append(currentMission.HardAlreadyReward ? ",1" : ",0");
 		
 			DefineManager.Instance().SetDefine(DefineType.MissionData, tempString.ToString());
 		}
@@ -294,15 +288,15 @@ public class MissionManager : MonoBehaviour
 			tempString.Append(currentMission.EasyIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.EasyProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.EasyAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.NormalIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.NormalProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.NormalAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.HardIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.HardProgress.ToString());
-			tempString.Append(",0");
+			tempString.Append(currentMission.HardAlreadyReward ? ",1" : ",0");
 		
 			DefineManager.Instance().SetDefine(DefineType.MissionData, tempString.ToString());
 		}
@@ -324,15 +318,15 @@ public class MissionManager : MonoBehaviour
 			tempString.Append(currentMission.EasyIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.EasyProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.EasyAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.NormalIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.NormalProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.NormalAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.HardIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.HardProgress.ToString());
-			tempString.Append(",0");
+			tempString.Append(currentMission.HardAlreadyReward ? ",1" : ",0");
 		
 			DefineManager.Instance().SetDefine(DefineType.MissionData, tempString.ToString());
 		}
@@ -358,15 +352,15 @@ public class MissionManager : MonoBehaviour
 			tempString.Append(currentMission.EasyIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.EasyProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.EasyAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.NormalIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.NormalProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.NormalAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.HardIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.HardProgress.ToString());
-			tempString.Append(",0");
+			tempString.Append(currentMission.HardAlreadyReward ? ",1" : ",0");
 		
 			DefineManager.Instance().SetDefine(DefineType.MissionData, tempString.ToString());
 		}
@@ -480,15 +474,15 @@ public class MissionManager : MonoBehaviour
 			tempString.Append(currentMission.EasyIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.EasyProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.EasyAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.NormalIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.NormalProgress.ToString());
-			tempString.Append(",0,");
+			tempString.Append(currentMission.NormalAlreadyReward ? ",1," : ",0,");
 			tempString.Append(currentMission.HardIndex.ToString());
 			tempString.Append(",");
 			tempString.Append(currentMission.HardProgress.ToString());
-			tempString.Append(",0");
+			tempString.Append(currentMission.HardAlreadyReward ? ",1" : ",0");
 		
 			DefineManager.Instance().SetDefine(DefineType.MissionData, tempString.ToString());
 		}
