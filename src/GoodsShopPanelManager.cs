@@ -584,7 +584,7 @@ public class GoodsShopPanelManager : MonoBehaviour
 					DefineManager.Instance().SetDefine(DefineType.SpecialPack, (object)1);
 			break;
 			
-			case "fw_sp_001":
+			case "bw_sp_001":
 				DefineManager.Instance().SetDefine(DefineType.SpecialPack, (object)2);
 				buylabelIndex = SpecialPackType.UpgradePack;
 				GameInformationStorage.GetSharedInstance().AddGold(40000);

@@ -27,8 +27,7 @@ public static class Play
 	public static void Load(string scene)
 	{
 		Application.LoadLevel(scene);
-		Engine.RunFrame();
-		Engine.RunFrame();
+		Engine.RunSeconds(0.1f);
 	}
 
 	public static GameObject Find(string path)
