@@ -19,7 +19,6 @@ public class CharacterManager : MonoBehaviour {
 public class Label : MonoBehaviour { public void SetTargetTransform(Transform t){} }
 public class Evasion : MonoBehaviour { public void Initialize(){} }
 public class Fireball : MonoBehaviour { public bool bActive; public float fFireballHitRange; public Transform motherTransform; public int nDamage; public Vector3 speed; }
-public class AutoFade : MonoBehaviour { public void SwitchModeSelectPanel(bool b, float f, UIPanel p){} }
 public class Debuger { public static void Log(string s){} }
 public class InternetChecker { public static InternetChecker Instance(){return null;} }
 public class Protocol { public class ToClient { public class CheckVersion { public int responseCode; public string responseMessage; } } public class ToServer { public class CheckVersion : Packet.ISerializable { public byte[] GetBytes(){return null;} public int GetSize(){return 0;} } } }

@@ -53,6 +53,26 @@ public static class SceneBuilder
 		effectCamera.AddComponent<Camera>();
 		MenuSceneManager menu = GameObject.CreatePlaceholder("MenuSceneManager", camera.transform).AddComponent<MenuSceneManager>();
 		menu._effectCamera = effectCamera;
+
+		GameObject.CreatePlaceholder("AutoFade").AddComponent<AutoFade>();
+		SwipeMenuManager swipe = Root<SwipeMenuManager>();
+		swipe.panelModeSelect = Child<UIPanel>(swipe, "PanelModeSelect");
+		swipe.modeBtns = swipe.transform.Find("PanelModeSelect/ModeBtns").gameObject;
+		swipe.buttonModeSingle = Child<UIImageButton>(swipe, "PanelModeSelect/ModeBtns/Button (Single)");
+		swipe.buttonModeWave = Child<UIImageButton>(swipe, "PanelModeSelect/ModeBtns/Button (Wave)");
+		swipe.buttonModeTimeAttack = Child<UIImageButton>(swipe, "PanelModeSelect/ModeBtns/Button (TimeAttack)");
+		swipe.modeExplainTexts = new List<string>
+		{
+			"Wave\\nHold out against wave after wave of monsters.",
+			"Stage\\nFight through the acts and floors of the dungeon.",
+			"Time Attack\\nDefeat as many monsters as you can in the time.",
+		};
+	}
+
+	/// <summary>A component on the placeholder child at the path below the script's object.</summary>
+	static T Child<T>(Component owner, string path) where T : Component
+	{
+		return owner.transform.Find(path).gameObject.AddComponent<T>();
 	}
 
 	/// <summary>The blank prefab at the path, holding its script as the real prefab would.</summary>

@@ -178,4 +178,24 @@ public class MenuTests
 		Play.WaitForScene("9.SceneLoad", 0.5f);
 		Assert.Equal(SceneManager.SceneType.SCENE_GAME, SceneManager.Instance._nextScene);
 	}
+
+	[Fact]
+	public void SwipingPicksTheCentredModeAndTappingItChoosesItAndFadesThePanel()
+	{
+		Open();
+		const string Modes = "SwipeMenuManager/PanelModeSelect/ModeBtns/";
+		GameObject single = Play.Find(Modes + "Button (Single)");
+		UICamera.Press(single);
+		UICamera.Drag(single, new Vector2(-300f, 0f));
+		UICamera.Release(single);
+		Play.Click(Modes + "Button (TimeAttack)");
+		Assert.Equal(Constants.GAME_TYPE.STAGEGAME, GameInformationStorage.GetSharedInstance().GetGameType());
+		Play.Wait(0.6f);
+		Assert.Equal(-500f, Play.Find(Modes.TrimEnd('/')).transform.localPosition.x);
+		Assert.StartsWith("Time Attack", Play.Text("SwipeMenuManager/PanelModeSelect/ModeExplanation/Label (ModeExplanation)"));
+		Play.Click(Modes + "Button (TimeAttack)");
+		Assert.Equal(Constants.GAME_TYPE.TIMEATTACK, GameInformationStorage.GetSharedInstance().GetGameType());
+		Play.Wait(0.6f);
+		Assert.False(Active("SwipeMenuManager/PanelModeSelect"));
+	}
 }
