@@ -241,6 +241,7 @@ public class ClearGashaponManager : MonoBehaviour
         popupGashapon.transform.FindChild("Label (Info)").GetComponent<UILabel>().text = "[f0ebdc]" + listKoreanMessage[4];
         popupGashapon.transform.FindChild("Label (Info)").gameObject.SetActive(true);
         panelNumber.transform.FindChild("Sprite (Ui_Line)").gameObject.SetActive(true);
+        PostGoodsInfoToServer("http://203.0.113.10/tarak/CommonTable1111.php", false, true, GoodsType, multipleNum, "ClearGashaponManager.cs -> RunRoulette");
     }
 
     void ProcessButtonYes(GameObject sender)
@@ -368,9 +369,9 @@ public class ClearGashaponManager : MonoBehaviour
     {
         AudioManager.GetSharedInstance().PlaySoundWithName("button");
         buyItemIndex = int.Parse(((UnityEngine.Object)sender).name.Replace("ButtonBuy", string.Empty));
-        int itemAmount = GIS.GetRedSoulInAppGoodsInfo(buyItemIndex).nEventReward;
+        buyAmount = GIS.GetRedSoulInAppGoodsInfo(buyItemIndex).nEventReward;
         popupInAppConfirm.transform.FindChild("Label").GetComponent<UILabel>().text = "[f0ebdc]" + listKoreanMessage[10] + " " + listButtonBuy[buyItemIndex].transform.FindChild("Label (Price)").GetComponent<UILabel>().text
-            + "\n" + listKoreanMessage[3] + itemAmount + listKoreanMessage[8] + listKoreanMessage[11];
+            + "\n" + listKoreanMessage[3] + buyAmount + listKoreanMessage[8] + listKoreanMessage[11];
 
         popupShop.gameObject.SetActive(false);
         popupInAppConfirm.gameObject.SetActive(true);
@@ -383,8 +384,27 @@ public class ClearGashaponManager : MonoBehaviour
         popupShop.gameObject.SetActive(true);
     }
 
+    /// <summary>
+    /// Buys the chosen pack from the store; its answer comes to In_App_CompleteDelegate or In_App_FailedDelegate.
+    /// </summary>
     void ProcessButtonInAppYes(GameObject sender)
     {
+        AudioManager.GetSharedInstance().PlaySoundWithName("button");
+        popupInAppConfirm.gameObject.SetActive(false);
+        // The store's ids run from the biggest pack (bw_redsoul_000) to the smallest.
+        iOS_Plugins.BuyProduct("bw_redsoul_00" + (5 - GIS.GetRedSoulInAppGoodsInfo(buyItemIndex).nOriginIndex));
+    }
+
+    public void In_App_CompleteDelegate(string strId)
+    {
+        GIS.AddRedSoul(buyAmount);
+        SetRedSoulInfo();
+        RunProcessPaymentByResult(true);
+    }
+
+    public void In_App_FailedDelegate(string strId)
+    {
+        RunProcessPaymentByResult(false);
     }
 
     void ProcessButtonSkip(GameObject sender, bool isPressed)
@@ -425,14 +445,14 @@ public class ClearGashaponManager : MonoBehaviour
     {
         Debug.Log("ProcessButtonRestart_1");
         AudioManager.GetSharedInstance().PlaySoundWithName("button");
-        PostGoodsInfoToServer("http://203.0.113.10/tarak/CommonTable1111.php", true, false, "ClearGashaponManager.cs -> ProcessButtonRestart_1");
+        PostGoodsInfoToServer("http://203.0.113.10/tarak/CommonTable1111.php", true, false, callPos: "ClearGashaponManager.cs -> ProcessButtonRestart_1");
         RestartGame();
     }
 
     void ProcessButtonRestart_2(GameObject sender)
     {
         AudioManager.GetSharedInstance().PlaySoundWithName("button");
-        PostGoodsInfoToServer("http://203.0.113.10/tarak/CommonTable1111.php", true, true, "ClearGashaponManager.cs -> ProcessButtonRestart_2");
+        PostGoodsInfoToServer("http://203.0.113.10/tarak/CommonTable1111.php", true, true, callPos: "ClearGashaponManager.cs -> ProcessButtonRestart_2");
         RestartGame();
     }
 
@@ -510,7 +530,11 @@ public class ClearGashaponManager : MonoBehaviour
     {
         yield return www;
         string responseString = Encoder.AES_decrypt(www.text);
-        if (responseString != "ok")
+        if (responseString == "ok")
+        {
+            paymentLogCounter = 0;
+        }
+        else
         {
             if (paymentLogCounter == 0)
             {
@@ -609,13 +633,57 @@ public class ClearGashaponManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Posts the goods that the roulette adds (isEnchantGasha: the bonus's extra share at multipleNum, less the
+    /// spin's red souls) to the game server; the box's own bonus is saved at Start. A final post, made as the
+    /// scene is left, carries no spin. goodsType names the bonus in the result text.
+    /// </summary>
     public void PostGoodsInfoToServer(string url, bool isFinalPost, bool isEnchantGasha, string goodsType ="", int multipleNum = 1, string callPos = "")
     {
+        int extra = isEnchantGasha ? bonusGoodsAmount * (multipleNum - 1) : 0;
+        int plusGold = (BONUS_ITEM_TYPE_GOLD_MINI == selectItemType || BONUS_ITEM_TYPE_GOLD_BIG == selectItemType) ? extra : 0;
+        int plusBlackSoul = (BONUS_ITEM_TYPE_BLACK_SOUL == selectItemType) ? extra : 0;
+        int plusRedSoul = (BONUS_ITEM_TYPE_RED_SOUL == selectItemType) ? extra : 0;
+        if (isEnchantGasha && !isFinalPost)
+            plusRedSoul -= PRICE_RED_SOUL_GASHA;
+
+        Hashtable hs = new Hashtable();
+        hs.Add("id", GIS.GetUserID());
+        hs.Add("gold", plusGold);
+        hs.Add("blacksoul", plusBlackSoul);
+        hs.Add("redsoul", plusRedSoul);
+        Hashtable resultHs = new Hashtable();
+        resultHs.Add("0", hs);
+
+        WWWForm form = new WWWForm();
+        form.AddField("datas", Encoder.AES_encrypt(JSONPaser.Encoding(resultHs)));
+        StartCoroutine(WaitForGoodsInfo(new WWW(url, form), isFinalPost, isEnchantGasha, goodsType, multipleNum, plusGold, plusBlackSoul, plusRedSoul, callPos));
     }
 
+    /// <summary>
+    /// Once the server has stored the post, adds its goods to the save and shows the roulette's result; when it
+    /// has not, the goods are not given and the missed-goods popup says so.
+    /// </summary>
     public IEnumerator WaitForGoodsInfo(WWW www, bool isFinalPost, bool isEnchantGasha, string GoodsType,int multipleNum, int plusGold, int plusBlackSoul, int plusRedSoul, string callPos)
     {
-        yield return new WaitForSeconds(0);
+        yield return www;
+        string responseString = Encoder.AES_decrypt(www.text);
+        GIS.PrintForFalg("PostGoodsInfoToServer result : " + responseString + "   callPos : " + callPos);
+        if (responseString != "ok")
+        {
+            if (!isFinalPost)
+                ActiveMissGoodsPopup();
+            yield break;
+        }
+
+        GIS.AddGold(plusGold);
+        GIS.AddBlackSoul(plusBlackSoul);
+        GIS.AddRedSoul(plusRedSoul);
+        if (isEnchantGasha && !isFinalPost)
+        {
+            RedSoulInfo.GetComponentInChildren<UILabel>().text = "[f0ebdc]" + GIS.GetRedSoul();
+            popupGashapon.transform.FindChild("Label (Info)").GetComponent<UILabel>().text = "[f0ebdc]" + GoodsType + " " + bonusGoodsAmount * multipleNum + " (x" + multipleNum + ")";
+        }
     }
 
     private void PostPotionInfo()
@@ -624,22 +692,52 @@ public class ClearGashaponManager : MonoBehaviour
         PostPotionInfoToServer("http://203.0.113.10/tarak/CommonItemTable.php", 1);
     }
 
+    /// <summary>
+    /// Posts the count of one potion (0 HP potions, 1 resurrections).
+    /// </summary>
     public void PostPotionInfoToServer(string url, int potionIndex)
     {
+        Hashtable hs = new Hashtable();
+        hs.Add("id", GIS.GetUserID());
+        hs.Add("potion", potionIndex);
+        hs.Add("count", GIS.GetPotion(potionIndex));
+        Hashtable resultHs = new Hashtable();
+        resultHs.Add("0", hs);
+
+        WWWForm form = new WWWForm();
+        form.AddField("datas", Encoder.AES_encrypt(JSONPaser.Encoding(resultHs)));
+        StartCoroutine(WaitForPotionInfo(new WWW(url, form)));
     }
 
     public IEnumerator WaitForPotionInfo(WWW www)
     {
-        yield return new WaitForSeconds(0);
+        yield return www;
+        GIS.PrintForFalg("PostPotionInfoToServer result : " + Encoder.AES_decrypt(www.text) + (www.error != null ? "   error : " + www.error : ""));
     }
 
+    /// <summary>
+    /// Posts the game mode and the difficulty, act and floor of the stage played.
+    /// </summary>
     public void PostStageInfoToServer(string url)
     {
+        Hashtable hs = new Hashtable();
+        hs.Add("id", GIS.GetUserID());
+        hs.Add("gametype", GIS.GetGameType());
+        hs.Add("difficulty", GIS.GetStageDifficulty());
+        hs.Add("stage", GIS.GetSelectedDungeonStage());
+        hs.Add("dungeon", GIS.GetSelectedDungeonIndex());
+        Hashtable resultHs = new Hashtable();
+        resultHs.Add("0", hs);
+
+        WWWForm form = new WWWForm();
+        form.AddField("datas", Encoder.AES_encrypt(JSONPaser.Encoding(resultHs)));
+        StartCoroutine(WaitForStageInfo(new WWW(url, form)));
     }
 
    public IEnumerator WaitForStageInfo(WWW www)
     {
-        yield return new WaitForSeconds(0);
+        yield return www;
+        GIS.PrintForFalg("PostStageInfoToServer result : " + Encoder.AES_decrypt(www.text) + (www.error != null ? "   error : " + www.error : ""));
     }
 
     public void PostChangedInfoToServer()

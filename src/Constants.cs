@@ -58,6 +58,9 @@ public class Constants
 	public const float timeAttackRewardLevelBaseVal		= 5f;
 	public const float timeAttackRewardMultipleVal		= 0.5f;
 
+	// This build's version, which the version check sends to the game server.
+	public const string APP_VERSION = "1.0.0";
+
 	// Set from the saved Language define at the logo scene and by the language buttons.
 	public static Language SystemLanguage = Language.English;
 

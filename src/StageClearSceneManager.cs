@@ -344,6 +344,30 @@ public class StageClearSceneManager : MonoBehaviour
 	private void ProcessNextStageButton(GameObject sender)
 	{
 		AudioManager.GetSharedInstance ().PlaySoundWithName ("button"); 
+
+		// Zero-based linear stage index; 44 is stage 4, index 8, the last stage of a difficulty.
+		int tempTotalStageIndex = GameInformationStorage.GetSharedInstance().GetSelectedDungeonStage() * 9 + GameInformationStorage.GetSharedInstance().GetSelectedDungeonIndex();
+
+		// 다음 스테이지가 일반 스테이지 끝일 경우 합성 타입 바꿔주기
+		if(tempTotalStageIndex >= 44)
+		{
+			if(GameInformationStorage.GetSharedInstance().GetSelectedDungeonType() == DungeonType.Easy)
+				GameInformationStorage.GetSharedInstance().SetSelectedDungeonType(DungeonType.Normal);
+			else
+				GameInformationStorage.GetSharedInstance().SetSelectedDungeonType(DungeonType.Hard);
+			
+			GameInformationStorage.GetSharedInstance().SetSelectedDungeonStage(0);
+			GameInformationStorage.GetSharedInstance().SetSelectedDungeonIndex(0);
+		}
+		else
+		{
+			// Steps to the next linear index and splits it back into stage and index, e.g. 17
+			// becomes stage 1, index 8.
+			tempTotalStageIndex = tempTotalStageIndex + 1; //한 스테이지 올려주기 , 스테이지 몇번째인지
+			GameInformationStorage.GetSharedInstance().SetSelectedDungeonStage(tempTotalStageIndex / 9);
+			GameInformationStorage.GetSharedInstance().SetSelectedDungeonIndex(tempTotalStageIndex % 9);
+		}
+
 		SceneManager.Instance._nextScene = SceneManager.SceneType.SCENE_GAME;
 		SceneManager.Instance.LoadScene(SceneManager.SceneType.SCENE_LOAD);
 	}
@@ -517,18 +541,14 @@ public class StageClearSceneManager : MonoBehaviour
 		_retryButton.gameObject.SetActive(true);
 		_nextSceneButton.gameObject.SetActive(true);
 
-		// The special offer popup opens when the counter is 0, and a value of 3 resets it, so the
-		// offer appears on one clear in three.
-		if (int.Parse(DefineManager.Instance().GetDefine(DefineType.ContinualPlay).ToString()) == 0)
+		// The special offer popup opens when the counter is 0; the counter runs 0, 1, 2 and back to
+		// 0, so the offer appears on one clear in three.
+		int continualIndex = int.Parse(DefineManager.Instance().GetDefine(DefineType.ContinualPlay).ToString());
+		if (continualIndex == 0)
 		{
 			_inAppManager.Open(GoodsShopPanelManager.GoodsType.PopupSpecial, _popupManager, GoodsShopPanelManager.CurrentScene.ClearScene);
-
-		} else if (int.Parse(DefineManager.Instance().GetDefine(DefineType.ContinualPlay).ToString()) == 3){
-
-			DefineManager.Instance().SetDefine(DefineType.ContinualPlay, 0);
 		}
-		int continualIndex = int.Parse(DefineManager.Instance().GetDefine(DefineType.ContinualPlay).ToString());
-		continualIndex++;
+		continualIndex = (continualIndex + 1) % 3;
 		DefineManager.Instance().SetDefine(DefineType.ContinualPlay, continualIndex);
 		Debug.Log ("continualIndex " + continualIndex);
 
@@ -536,37 +556,9 @@ public class StageClearSceneManager : MonoBehaviour
 		// Zero-based linear stage index; 44 is stage 4, index 8, the last stage of a difficulty.
 		int tempTotalStageIndex = GameInformationStorage.GetSharedInstance().GetSelectedDungeonStage() * 9 + GameInformationStorage.GetSharedInstance().GetSelectedDungeonIndex();
 		
-		// On the last Hard stage there is no next stage, so the button is hidden.
-		if(tempTotalStageIndex == 44 && GameInformationStorage.GetSharedInstance().GetSelectedDungeonType() == DungeonType.Hard ) 
-		{
-			// 다음 스테이지 버튼 누리지 못하게
-			_nextStageButton.gameObject.SetActive(false);
-		}
-		else
-		{
-			// 다음스테이지 버튼 다시 활성화
-			_nextStageButton.gameObject.SetActive(true);
-			
-			// 다음 스테이지가 일반 스테이지 끝일 경우 합성 타입 바꿔주기
-			if(tempTotalStageIndex >= 44)
-			{
-				if(GameInformationStorage.GetSharedInstance().GetSelectedDungeonType() == DungeonType.Easy)
-					GameInformationStorage.GetSharedInstance().SetSelectedDungeonType(DungeonType.Normal);
-				else
-					GameInformationStorage.GetSharedInstance().SetSelectedDungeonType(DungeonType.Hard);
-				
-				GameInformationStorage.GetSharedInstance().SetSelectedDungeonStage(0);
-				GameInformationStorage.GetSharedInstance().SetSelectedDungeonIndex(0);
-			}
-			else
-			{
-				// Steps to the next linear index and splits it back into stage and index, e.g. 17
-				// becomes stage 1, index 8.
-				tempTotalStageIndex = tempTotalStageIndex + 1; //한 스테이지 올려주기 , 스테이지 몇번째인지
-				GameInformationStorage.GetSharedInstance().SetSelectedDungeonStage(tempTotalStageIndex / 9);
-				GameInformationStorage.GetSharedInstance().SetSelectedDungeonIndex(tempTotalStageIndex % 9);
-			}
-		}
+		// On the last Hard stage there is no next stage, so the button is hidden; Next Stage moves
+		// the selection on when it is pressed, so Retry replays the stage just played.
+		_nextStageButton.gameObject.SetActive(!(tempTotalStageIndex == 44 && GameInformationStorage.GetSharedInstance().GetSelectedDungeonType() == DungeonType.Hard));
 		
 		// Shows the multiplied total if a spin took place, otherwise the base reward.
 		_rewardAmontLabel.text = "[f0ebdc]" + _currentRewardAmont;

@@ -58,6 +58,11 @@ public class UIEffect : MonoBehaviour {
 	private GameInformationStorage _gis;
 	private CharacterInformation _characterInfo;
 
+	private void Awake()
+	{
+		_sharedInstance = this;
+	}
+
 	/// <summary>
 	/// Clearing this key every start makes SetEffectStageTab see an empty "isFirstUser" value on
 	/// each launch.

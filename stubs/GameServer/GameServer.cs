@@ -34,6 +34,9 @@ public class GameServer
 	public List<Record> Records = new List<Record>();
 	/// <summary>Per user id: the totals {gold, blacksoul, redsoul} of the records that carried them.</summary>
 	public Dictionary<string, int[]> Goods = new Dictionary<string, int[]>();
+	/// <summary>Per endpoint ("purchaselog.php"): how many of its next posts are answered `fail` and not stored, as by a
+	/// server that cannot store them just then. Counts down; lock it while requests are arriving.</summary>
+	public Dictionary<string, int> Refuse = new Dictionary<string, int>();
 	/// <summary>When set, one line per request goes to standard output.</summary>
 	public bool Verbose;
 
@@ -108,7 +111,9 @@ public class GameServer
 			{
 				string datas;
 				form.TryGetValue("datas", out datas);
-				note = Store(endpoint, datas);
+				lock (Refuse)
+					if (Refuse.TryGetValue(endpoint, out int refused) && refused > 0) { Refuse[endpoint] = refused - 1; note = "refused"; }
+				if (note.Length == 0) note = Store(endpoint, datas);
 				body = Encoder.AES_encrypt(note == null ? "ok" : "fail");
 				note = note == null ? "ok" : "fail (" + note + ")";
 			}

@@ -90,13 +90,14 @@ namespace UnityEngine
 			return m;
 		}
 
-		internal static void Call(Behaviour b, string name, object arg = null, bool withArg = false)
+		/// <summary>Calls the message method if the script has one; returns what it returns.</summary>
+		internal static object Call(Behaviour b, string name, object arg = null, bool withArg = false)
 		{
 			MethodInfo m = FindMethod(b.GetType(), name);
-			if (m == null) return;
+			if (m == null) return null;
 			try
 			{
-				m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { withArg ? arg : null });
+				return m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { withArg ? arg : null });
 			}
 			catch (TargetInvocationException e)
 			{
@@ -122,7 +123,12 @@ namespace UnityEngine
 			Time.Advance(FrameTime);
 			List<MonoBehaviour> behaviours = ActiveBehaviours();
 			foreach (MonoBehaviour mb in behaviours)
-				if (Live(mb) && !mb.started) { mb.started = true; Call(mb, "Start"); }
+				if (Live(mb) && !mb.started)
+				{
+					mb.started = true;
+					// A Start that returns IEnumerator runs as a coroutine, as in Unity.
+					if (Call(mb, "Start") is IEnumerator routine) mb.StartCoroutine(routine);
+				}
 			foreach (MonoBehaviour mb in behaviours)
 				if (Live(mb) && mb.started) Call(mb, "Update");
 			foreach (MonoBehaviour mb in ActiveBehaviours())

@@ -98,6 +98,8 @@ namespace UnityEngine
 		internal bool keepOnLoad;
 		internal bool isAsset;
 		internal bool awakened;
+		/// <summary>Has been active in the scene, so a script that a placeholder finds on it has had its Awake, as in Unity.</summary>
+		internal bool wasActive;
 		/// <summary>Stands for what a scene or prefab would hold: missing children and components are made on demand.</summary>
 		public bool isPlaceholder;
 		public Transform transform { get; private set; }
@@ -151,6 +153,7 @@ namespace UnityEngine
 		internal void ActivateTree()
 		{
 			if (!activeInHierarchy) return;
+			wasActive = true;
 			foreach (Component c in components.ToArray())
 				if (c is Behaviour b) b.Activate();
 			foreach (Transform child in transform.children.ToArray()) child.gameObject.ActivateTree();
@@ -185,7 +188,11 @@ namespace UnityEngine
 			foreach (Component c in components)
 				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			if (isPlaceholder && !type.IsAbstract && typeof(Component).IsAssignableFrom(type))
-				return AddComponent(type);
+			{
+				Component added = AddComponent(type);
+				if (added is Behaviour b && !b.awoken && wasActive && !Engine.building) { b.awoken = true; Engine.Call(b, "Awake"); }
+				return added;
+			}
 			return null;
 		}
 

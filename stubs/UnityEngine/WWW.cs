@@ -1,6 +1,6 @@
 // Stand-in for the Unity 4 engine: WWW and WWWForm over real HTTP (HttpClient), finishing asynchronously.
 // GAME_SERVER (host:port) sends every request to that address in place of the URL's host, so the fixed
-// address that the code names is never called.
+// address that the code names is never called; unset, a request to any other host than 127.0.0.1 fails at once.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -58,7 +58,8 @@ namespace UnityEngine
 					}
 					else request.Headers.TryAddWithoutValidation(key, value);
 				}
-			task = Send(request);
+			if (request.RequestUri.IsLoopback) task = Send(request);
+			else { _error = "not sent: only 127.0.0.1 is called here (set GAME_SERVER)"; task = Task.CompletedTask; }
 		}
 
 		/// <summary>The URL with its host and port replaced by GAME_SERVER, when that is set.</summary>
