@@ -657,7 +657,9 @@ public class ClearGashaponManager : MonoBehaviour
 
         WWWForm form = new WWWForm();
         form.AddField("datas", Encoder.AES_encrypt(JSONPaser.Encoding(resultHs)));
-        StartCoroutine(WaitForGoodsInfo(new WWW(url, form), isFinalPost, isEnchantGasha, goodsType, multipleNum, plusGold, plusBlackSoul, plusRedSoul, callPos));
+        // The answer to a final post comes after this scene has gone, so the kept storage waits for it.
+        MonoBehaviour waiter = isFinalPost ? (MonoBehaviour)GIS : this;
+        waiter.StartCoroutine(WaitForGoodsInfo(new WWW(url, form), isFinalPost, isEnchantGasha, goodsType, multipleNum, plusGold, plusBlackSoul, plusRedSoul, callPos));
     }
 
     /// <summary>

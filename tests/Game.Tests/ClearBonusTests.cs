@@ -153,3 +153,144 @@ public class ClearBonusTests
 		}
 	}
 }
+
+/// <summary>The older bonus screen of the game modes (SceneClearGashapon), its handlers called by its scene's buttons, and its posts.</summary>
+public class ClearGashaponTests : IDisposable
+{
+	const string Root = "ClearGashaponManager/";
+	readonly Server::GameServer server = Net.Start();
+	static GameInformationStorage GIS { get { return GameInformationStorage.GetSharedInstance(); } }
+
+	public void Dispose() { Net.Stop(server); }
+
+	/// <summary>A game of the mode played; the bonus screen loaded with the seed.</summary>
+	static ClearGashaponManager Bonus(Constants.GAME_TYPE mode, int seed, params (DefineType, object)[] save)
+	{
+		Play.Start("SceneMain", save);
+		GIS.SetGameType(mode);
+		GIS.SetSelectedDungeonType(DungeonType.Normal);
+		GIS.SetSelectedDungeonIndex(2);
+		UnityEngine.Random.InitState(seed);
+		Play.Load("SceneClearGashapon");
+		return Play.Get<ClearGashaponManager>("ClearGashaponManager");
+	}
+
+	int[] Goods() { lock (server.Goods) return server.Goods.TryGetValue(GIS.GetUserID(), out int[] g) ? (int[])g.Clone() : new int[3]; }
+
+	[Fact]
+	public void BoxBonusThenFriendBonusThenBackToTheMenu()
+	{
+		Bonus(Constants.GAME_TYPE.STAGE, 1);
+		GIS.SetSelectedFriendID("friend");
+		int amount = GIS.GetGold() - 1000;
+		Assert.InRange(amount, (int)(25 * 1.5f * 3), (int)(29 * 1.5f * 3));
+		UICamera.Press(Play.Find(Root + "PanelBonus/CollSkip"));
+		Play.Wait(1.8f);
+		Assert.Null(Engine.Find(Root + "PanelBonus/CollSkip"));
+		Play.Wait(1.8f);
+		Assert.Equal("[f0ebdc]" + amount, Play.Text(Root + "PanelBonus/BonusGoodsInfo/Label (Amount)"));
+		Assert.Equal("Icon_Gold", Play.Get<UISprite>(Root + "PanelBonus/BonusGoodsInfo/Sprite (Icon)").spriteName);
+		Play.Wait(2.6f);
+		Assert.NotNull(Engine.Find(Root + "PanelBonus/BonusFriendInfo"));
+		Net.Until(() => Goods()[1] == 20);
+		Play.Wait(2.6f);
+		Play.Click(Root + "PanelBonus/Button (go_main)");
+		Play.WaitForScene("9.SceneLoad", 0.1f);
+		Assert.Equal(SceneManager.SceneType.SCENE_MENU, SceneManager.Instance._nextScene);
+	}
+
+	[Fact]
+	public void RouletteExtraIsGivenOnceTheServerStoresItAndNotWithoutAServer()
+	{
+		ClearGashaponManager bonus = Bonus(Constants.GAME_TYPE.WAVEGAME, 1);
+		int amount = GIS.GetGold() - 1000;
+		Assert.InRange(amount, (int)(25 * 1.5f * 5), (int)(29 * 1.5f * 5));
+		bonus.popupGashapon.SetActive(true);
+		bonus.SendMessage("SetAndShowRedSoulInfo");
+		Play.Click(Root + "PopupGashapon/Button (yes)");
+		Assert.Equal("[f0ebdc]8", Play.Text(Root + "PanelBonus/RedSoulInfo/Label"));
+		Play.Wait(5.1f);
+		Net.Until(() => GIS.GetRedSoul() == 8);
+		Assert.Equal(1000 + amount * 2, GIS.GetGold());
+		Assert.Equal(new[] { amount, 0, -2 }, Goods());
+		Assert.Contains("Gold " + amount * 2, Play.Text(Root + "PopupGashapon/Label (Info)"));
+
+		Net.Nowhere();
+		bonus = Bonus(Constants.GAME_TYPE.WAVEGAME, 1);
+		bonus.popupGashapon.SetActive(true);
+		bonus.SendMessage("SetAndShowRedSoulInfo");
+		Play.Click(Root + "PopupGashapon/Button (yes)");
+		Play.Wait(5.1f);
+		Net.Until(() => Engine.Find(Root + "PopupMissGoodsOk") != null);
+		Assert.Equal((10, 1000 + amount), (GIS.GetRedSoul(), GIS.GetGold()));
+		Play.Click(Root + "PopupMissGoodsOk/Button (ok)");
+		Assert.Null(Engine.Find(Root + "PopupMissGoodsOk"));
+	}
+
+	[Fact]
+	public void ShopPagesInAppConfirmAndPaidPurchasePostedWithItsLogSentAgainOnce()
+	{
+		ClearGashaponManager bonus = Bonus(Constants.GAME_TYPE.STAGE, 1);
+		bonus.popupShop.SetActive(true);
+		bonus.SendMessage("SetShopPopupInfo");
+		Assert.Equal("[f0ebdc]x55", Play.Text(Root + "PopupShop/ButtonBuy1/Label (Amount)"));
+		Play.Click(Root + "PopupShop/Button (next)");
+		Assert.Equal("[f0ebdc]2 / 2", Play.Text(Root + "PopupShop/Label (ListPage)"));
+		Assert.Equal("[f0ebdc]x1500", Play.Text(Root + "PopupShop/ButtonBuy5/Label (Amount)"));
+		Play.Click(Root + "PopupShop/Button (back)");
+		Play.Click(Root + "PopupShop/ButtonBuy1");
+		Assert.Contains("55", Play.Text(Root + "PopupInAppConfirm/Label"));
+		Play.Click(Root + "PopupInAppConfirm/Button (no)");
+		Play.Click(Root + "PopupShop/ButtonBuy1");
+		Play.Click(Root + "PopupInAppConfirm/Button (yes)");
+		Play.Wait(0.1f);
+		Assert.Equal("[f0ebdc]The purchase failed.", Play.Text(Root + "PopupOk/Label"));
+		Assert.Equal(10, GIS.GetRedSoul());
+
+		// the first log is refused once, so sent again and stored; the second twice, and not sent a third time
+		for (int paid = 1; paid <= 2; paid++)
+		{
+			lock (server.Refuse) server.Refuse["purchaselog.php"] = paid * 2 - 1;
+			Play.Click(Root + "PopupOk/Button (ok)");
+			bonus.popupShop.SetActive(true);
+			Play.Click(Root + "PopupShop/ButtonBuy1");
+			iOS_Plugins.AnswerPaidOnce();
+			Play.Click(Root + "PopupInAppConfirm/Button (yes)");
+			Play.Wait(0.1f);
+			Assert.Equal("[f0ebdc]The purchase is complete.", Play.Text(Root + "PopupOk/Label"));
+			Assert.Equal(10 + 55 * paid, GIS.GetRedSoul());
+			Net.Until(() => Goods()[2] == 55 * paid && Net.Posts(server, "purchaselog.php").Length == 1);
+		}
+		Net.Until(() => { lock (server.Refuse) return server.Refuse["purchaselog.php"] == 1; });
+		Assert.Contains("\"purchase\":55", Net.Posts(server, "purchaselog.php")[0]);
+	}
+
+	[Fact]
+	public void RestartByGameModePostsTheChangesAndQuitAsks()
+	{
+		foreach (var (mode, button, difficulty, place) in new[] { (Constants.GAME_TYPE.TIMEATTACK, "PanelBonus/Button (restart)", DungeonType.Easy, -2),
+			(Constants.GAME_TYPE.WAVEGAME, "PopupGashapon/Button (restart)", DungeonType.Hard, -1) })
+		{
+			ClearGashaponManager bonus = Bonus(mode, 1);
+			bonus.popupGashapon.SetActive(true);
+			bonus.buttonRestart_1.gameObject.SetActive(true);
+			Play.Click(Root + button);
+			Assert.Equal((difficulty, place, place), (GIS.GetSelectedDungeonType(), GIS.GetSelectedDungeonStage(), GIS.GetSelectedDungeonIndex()));
+			Play.WaitForScene("9.SceneLoad", 0.1f);
+			Assert.Equal(SceneManager.SceneType.SCENE_GAME, SceneManager.Instance._nextScene);
+			Net.Until(() => Play.Log.Contains("PostGoodsInfoToServer result : ok   callPos : ClearGashaponManager.cs -> ProcessButtonRestart_" + (place == -2 ? 1 : 2)));
+		}
+		Net.Until(() => Net.Posts(server, "CommonTable.php").Length == 2 && Net.Posts(server, "CommonItemTable.php").Length == 4);
+		Assert.Contains("\"gametype\":1", Net.Posts(server, "CommonTable.php").Last());
+
+		Bonus(Constants.GAME_TYPE.STAGE, 1);
+		Input.PressKey(KeyCode.Escape);
+		Engine.RunFrame();
+		Play.Click(Root + "PopupQuit/Button (no)");
+		Assert.False(Engine.QuitRequested);
+		Input.PressKey(KeyCode.Escape);
+		Engine.RunFrame();
+		Play.Click(Root + "PopupQuit/Button (yes)");
+		Assert.True(Engine.QuitRequested);
+	}
+}
