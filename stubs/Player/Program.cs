@@ -1,4 +1,4 @@
-// The start (stand-in for the Unity player): registers the scene builder, loads 0.SceneLogo, runs
+// The start (stand-in for the Unity player): registers the scene builder, loads 0.SceneLogo (or the scene named), runs
 // frames and reads commands from standard input, one a line.
 using System;
 using System.Globalization;
@@ -15,7 +15,8 @@ public static class Program
 		Console.OutputEncoding = Encoding.UTF8;
 		PlayerPrefs.Load(Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt"));
 		SceneBuilder.Register();
-		Application.LoadLevel("0.SceneLogo");
+		// A scene name as the argument starts there, as the editor plays any scene; else 0.SceneLogo.
+		Application.LoadLevel(args.Length > 0 ? args[0] : "0.SceneLogo");
 		Engine.RunFrame();
 		Console.WriteLine(Help);
 		string line;
@@ -37,7 +38,13 @@ public static class Program
 		switch (command)
 		{
 			case "wait":
-				Engine.RunSeconds(float.Parse(rest, CultureInfo.InvariantCulture));
+				int frames = Math.Max(1, (int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) / Engine.FrameTime));
+				for (int i = 0; i < frames && !Engine.QuitRequested; i++)
+				{
+					Engine.RunFrame();
+					// While a request to the game server is out, frames go at the real rate, as on a device.
+					if (WWW.InFlight > 0) System.Threading.Thread.Sleep(16);
+				}
 				return;
 			case "click":
 				GameObject target = Engine.Find(rest);

@@ -74,8 +74,13 @@ namespace UnityEngine
 			return b.Uri.ToString();
 		}
 
+		static int inFlight;
+		/// <summary>Requests sent and not yet answered, for the Player to keep real time while the server answers.</summary>
+		public static int InFlight { get { return inFlight; } }
+
 		async Task Send(HttpRequestMessage request)
 		{
+			System.Threading.Interlocked.Increment(ref inFlight);
 			try
 			{
 				HttpResponseMessage response = await client.SendAsync(request).ConfigureAwait(false);
@@ -86,6 +91,7 @@ namespace UnityEngine
 			{
 				_error = e.GetBaseException().Message;
 			}
+			finally { System.Threading.Interlocked.Decrement(ref inFlight); }
 		}
 
 		public bool isDone { get { return task.IsCompleted; } }
