@@ -48,8 +48,8 @@ public class Constants
 	public const int MinimumScore		= 1000;
 	public const int StageClearPoint	= 5000;
 
-	// Length of each act's stage along x, for the progress bar.
-	public static readonly float[] stageLength = { 3000f, 3000f, 3000f, 3000f, 3000f };
+	// Length of each floor's stage along x (by the floor index, 0 to 8), for the progress bar.
+	public static readonly float[] stageLength = { 3000f, 3000f, 3000f, 3000f, 3000f, 3000f, 3000f, 3000f, 3000f };
 
 	// Reward multiplier of the clear bonus per difficulty, and the reward level of the game modes.
 	public static readonly float[] bonusValOfDifficulty = { 1.0f, 1.5f, 2.0f };

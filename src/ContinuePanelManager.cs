@@ -94,6 +94,7 @@ public class ContinuePanelManager : MonoBehaviour
 	void BuyResurrection(object sender)
 	{
 		if (GameInformationStorage.GetSharedInstance().IsHaveRedSoul(100)) {
+			GameInformationStorage.GetSharedInstance().UseRedSoul(100);
 			string result = string.Empty;
 
 			for (int j = 0; j < GameInformationStorage.GetSharedInstance().GetMiscList().Count; ++j) {

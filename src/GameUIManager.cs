@@ -195,7 +195,7 @@ public class GameUIManager : MonoBehaviour
             for (int i = 0; i < 3; i++)
             {
                 if ((GameInformationStorage.GetSharedInstance().GetAmosSkillList()[i]) > 0 &&
-                    PlayerPrefs.GetString("tutorialSkill_" + (i + 3)) == string.Empty)
+                    PlayerPrefs.GetString("tutorialSkill_" + i) == string.Empty)
                 {
                     isActiveTutorial = true;
                     _tutorialObject.SetActive(true);
@@ -206,7 +206,7 @@ public class GameUIManager : MonoBehaviour
             for (int i = 0; i < 3; i++)
             {
                 if ((GameInformationStorage.GetSharedInstance().GetAndraSkillList()[i]) > 0 &&
-                    PlayerPrefs.GetString("tutorialSkill_" + i) == string.Empty)
+                    PlayerPrefs.GetString("tutorialSkill_" + (i + 3)) == string.Empty)
                 {
                     isActiveTutorial = true;
                     _tutorialObject.SetActive(true);

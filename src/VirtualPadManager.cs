@@ -131,7 +131,7 @@ public class VirtualPadManager : MonoBehaviour {
 		Rect vRect = new Rect(colCenterX - xDistXHalf, colCenterY - yDistYHalf,
 			_moveVirtualPad.transform.localScale.x, _moveVirtualPad.transform.localScale.y);
 		
-		DIRECTION returnDirection;
+		DIRECTION returnDirection = DIRECTION.DIRECTION_RIGHT;
 		
 		// Offsets are taken from the rect's origin, which is the collider's screen centre minus
 		// half the pad's scale.
@@ -177,9 +177,8 @@ public class VirtualPadManager : MonoBehaviour {
 			// Unit vector toward the touch, passed to MoveCharacter as the move direction.
 			distance = new Vector2(diffX / length, diffY / length);
 		}
-		returnDirection = DIRECTION.DIRECTION_RIGHT;
-		
-		// Sectors: 45–135 is up, 135–225 left, 225–315 down, and anything else right.
+		// Sectors: 45–135 is up, 135–225 left, 225–315 down, and anything else right. Input along an
+		// axis (angle -1) keeps the direction found above.
 		if(45 < angle) {
 			if(135 > angle) {
 				returnDirection = DIRECTION.DIRECTION_UP;
