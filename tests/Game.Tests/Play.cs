@@ -52,4 +52,13 @@ public static class Play
 	public static T Get<T>(string path) where T : Component { return Find(path).GetExistingComponent<T>(); }
 
 	public static string Text(string path) { return Get<UILabel>(path).text; }
+
+	/// <summary>Touches the screen at x y and presses the object, as the Player's press; then a frame.</summary>
+	public static void Press(string path, float x, float y) { Input.SetTouch(0, new Vector2(x, y), TouchPhase.Began); Assert.True(UICamera.Press(Find(path)), "disabled: " + path); Engine.RunFrame(); }
+
+	/// <summary>Moves the touch to x y and drags on the object, as the Player's drag; then a frame.</summary>
+	public static void Drag(string path, float x, float y) { Input.SetTouch(0, new Vector2(x, y), TouchPhase.Moved); UICamera.Drag(Find(path), new Vector2(x, y)); Engine.RunFrame(); }
+
+	/// <summary>Lifts the touch and releases the object (then NGUI's click); then a frame.</summary>
+	public static void Release(string path) { Input.ReleaseTouch(0); UICamera.Release(Find(path)); Engine.RunFrame(); }
 }
