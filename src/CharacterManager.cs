@@ -165,6 +165,7 @@ public class CharacterManager : MonoBehaviour
 		stage.SetAddingBlackSoulInGame(stage.GetAddingBlackSoulInGame() + monster.nBlackSoul);
 		ui.ShowBlackSoul();
 		GIS.AddMonsterKill(monster.nHPMax);
+		MissionManager.Instance().KillMonster(monster.name);
 		_lastKilledMonster = monster.gameObject;
 		stage.CheckSectorEvent(monster.gameObject);
 	}

@@ -141,24 +141,24 @@ public class GoodsAndMissionTests
 	[Fact]
 	public void ProgressFollowsEachMissionKindAndClaimedRewardsStayClaimed()
 	{
-		MenuTests.Open((DefineType.MissionDay, Today), (DefineType.MissionData, "1015,0,0,2000,0,0,3000,0,0"));
+		MenuTests.Open((DefineType.MissionDay, Today), (DefineType.MissionData, "1015,0,0,2000,0,0,3002,0,0"));
 		GameInformationStorage.GetSharedInstance().SetSelectedDungeonStage(0);
 		MissionManager missions = MissionManager.Instance();
 		missions.ClearStage();
 		missions.GetGold(100);
-		for (int i = 0; i < 29; i++) missions.KillMonster("Ghoul(Clone)");
-		missions.KillMonster("Imp");
+		for (int i = 0; i < 29; i++) missions.KillMonster("Imp(Clone)");
+		missions.KillMonster("Ghoul");
 		MissionData data = missions.GetMissionData();
 		Assert.Equal(new[] { 100, 29 }, new[] { data.EasyProgress, data.NormalProgress });
-		missions.KillMonster("Ghoul");
-		Assert.Equal("1015,100,0,2000,30,0,3000,0,0", Saved(DefineType.MissionData));
+		missions.KillMonster("Imp");
+		Assert.Equal("1015,100,0,2000,30,0,3002,0,0", Saved(DefineType.MissionData));
 
 		Play.Click(MenuTests.Left + "/Button (Mission)");
 		Play.Click(Mission + "TodayNormalMission/ButtonNormalTodayMissionReward");
 		Assert.Equal(2500, Saved(DefineType.UserGold));
 		Assert.False(Active(Mission + "TodayNormalMission/ButtonNormalTodayMissionReward"));
 		missions.GetGold(100);
-		Assert.Equal("1015,200,0,2000,30,1,3000,0,0", Saved(DefineType.MissionData));
+		Assert.Equal("1015,200,0,2000,30,1,3002,0,0", Saved(DefineType.MissionData));
 
 		Play.Load("3.SceneMenu");
 		Play.Click(MenuTests.Left + "/Button (Mission)");
