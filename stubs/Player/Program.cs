@@ -8,7 +8,7 @@ using UnityEngine;
 
 public static class Program
 {
-	const string Help = "commands: wait SECONDS | click PATH | press PATH [X Y] | drag PATH X Y | release PATH | key KEYCODE | show PATH | scene | quit";
+	const string Help = "commands: wait SECONDS | click PATH | press PATH [X Y] | drag PATH X Y | release PATH | key KEYCODE | show PATH | background | foreground | scene | quit";
 
 	public static int Main(string[] args)
 	{
@@ -80,6 +80,10 @@ public static class Program
 				GameObject shown = Need(rest);
 				if (shown != null) Show(shown.transform, rest);
 				return;
+			case "background":
+			case "foreground":
+				Engine.SendApplicationPause(command == "background");
+				break;
 			case "scene":
 				Console.WriteLine("scene: " + Application.loadedLevelName);
 				return;
