@@ -166,6 +166,12 @@ public class ContinuePanelManager : MonoBehaviour
 	{
 		yield return new WaitForSeconds(1.0f);
 		
+		// The wave game ends on its score board.
+		if (GameInformationStorage.GetSharedInstance().GetGameType() == Constants.GAME_TYPE.WAVEGAME)
+		{
+			_gameManager.ProcessGameOver();
+			yield break;
+		}
 		SceneManager.Instance._nextScene = SceneManager.SceneType.SCENE_MENU;
 		SceneManager.Instance.LoadScene(SceneManager.SceneType.SCENE_LOAD);
 	}

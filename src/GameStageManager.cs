@@ -112,6 +112,8 @@ public class GameStageManager : MonoBehaviour
 		}
 		GIS.SetLastMonsterGroup(group + 1);
 		GameUIManager.GetSharedInstance().SetNaviActive(false);
+		if (GIS.GetGameType() == Constants.GAME_TYPE.WAVEGAME)
+			GameUIManager.GetSharedInstance().RunWaveInfoAction(group + 1);
 		AudioManager.GetSharedInstance().PlaySoundEffect(AudioManager.SEType.SE_MonsterRegen_S);
 	}
 

@@ -124,8 +124,8 @@ public class GameUIManager : MonoBehaviour
         _waveModeObject = _rightAnchor.transform.FindChild("WaveObject").gameObject;
         _timeAttackModeObject = _rightAnchor.transform.FindChild("TimeAttackObject").gameObject;
 
-        _waveModeObject.SetActive(false);
-        _timeAttackModeObject.SetActive(false);
+        _waveModeObject.SetActive(GIS.GetGameType() == Constants.GAME_TYPE.WAVEGAME);
+        _timeAttackModeObject.SetActive(GIS.GetGameType() == Constants.GAME_TYPE.TIMEATTACK);
 
         _comboObject = (GameObject)Instantiate(Resources.Load("Prefebs/3.Play/ComboText"), Vector3.zero, Quaternion.identity);
         _comboObject.transform.parent = _rightAnchor.transform;
@@ -468,8 +468,17 @@ public class GameUIManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A wave of the wave game comes: its number on the wave counter, and from the second on the
+    /// banners of the cleared and the coming wave.
+    /// </summary>
     public void RunWaveInfoAction(int waveNumber)
     {
+        _waveModeObject.transform.FindChild("Label (Wave)").GetComponent<UILabel>().text = waveNumber.ToString();
+        if (1 < waveNumber)
+        {
+            StartCoroutine(RunWaveAction());
+        }
     }
 
     IEnumerator RunWaveAction()
@@ -767,6 +776,11 @@ public class GameUIManager : MonoBehaviour
             }
         }
 
+        if (_timeAttackModeObject.activeSelf)
+        {
+            _timeAttackModeObject.transform.FindChild("Label (Time)").GetComponent<UILabel>().text = TimeSpan.FromSeconds(GameStageManager.GetSharedInstance().GetIntegerPlayingTime()).ToString(@"m\:ss");
+        }
+
         UpdateCharacterHP();
         UpdateNavigators();
     }
@@ -893,7 +907,7 @@ public class GameUIManager : MonoBehaviour
 
         if (monsters.Count > monsterNavigations.Count)
         {
-            for (int i = 0; i < monsters.Count - monsterNavigations.Count; i++)
+            for (int i = monsterNavigations.Count; i < monsters.Count; i++)
             {
                 GameObject navi = (GameObject)Instantiate(Resources.Load("UI/MonsterNavigation"));
                 navi.transform.parent = _centerAnchor.transform;

@@ -94,6 +94,7 @@ public static class SceneBuilder
 		Prefab<PausePanelManager>("Prefebs/3.Play/PanelPause");
 		Prefab<ContinuePanelManager>("Prefebs/3.Play/PanelContinue");
 		Prefab<ResultPanelManager>("Prefebs/3.Play/PanelStageResult");
+		((GameObject)Resources.Load("Prefebs/3.Play/PanelStageResult")).transform.FindChild("ButtonNext").gameObject.SetActive(false);
 		Prefab<ComboManager>("Prefebs/3.Play/ComboText");
 		Prefab<DamageLabel>("Prefebs/3.Play/LabelDamage");
 		Prefab<Label>("UI/Label");
@@ -103,7 +104,7 @@ public static class SceneBuilder
 		GameObject camera = GameObject.CreatePlaceholder("Camera");
 		camera.AddComponent<Camera>();
 		GameObject.CreatePlaceholder("Eff_Dead", camera.transform).SetActive(false);
-		GameObject.CreatePlaceholder("BossCamera");
+		GameObject bossCamera = GameObject.CreatePlaceholder("BossCamera");
 		GameObject.CreatePlaceholder("Background", GameObject.CreatePlaceholder("Environment(static)").transform);
 		Root<GameStageManager>();
 		Root<CharacterManager>();
@@ -125,7 +126,8 @@ public static class SceneBuilder
 		ui.panelLabel = Get<UIPanel>(anchor, "PanelLabel");
 		ui.panelModeResult = Get<UIPanel>(anchor, "PanelModeResult");
 		ui.buttonModeNext = Get<UIImageButton>(anchor, "PanelModeResult/RightAnchor/Buttons/Button (Next)");
-		ui.buttonStageNext = Get<UIImageButton>(anchor, "PanelModeResult/RightAnchor/Buttons/Button (Stage)");
+		// The score board's one button: it shows once the scores are counted (buttonStageNext) and goes on (buttonModeNext).
+		ui.buttonStageNext = ui.buttonModeNext;
 		ui.panelEventResult = Get<UIPanel>(anchor, "PanelEventResult");
 		ui.buttonEventNext = Get<UIImageButton>(anchor, "PanelEventResult/Button (Next)");
 		ui.panelInAppConfirm = Get<UIPanel>(anchor, "PanelInAppConfirm");
@@ -133,6 +135,15 @@ public static class SceneBuilder
 		ui.HPBarMidBoss = Get<MonsterHP>(anchor, "PanelMain/CenterAnchor/MonsterHPMidBoss");
 		ui.HPBarBoss = Get<MonsterHP>(anchor, "PanelMain/CenterAnchor/MonsterHPBoss");
 		ui.damagedEffect = anchor.FindChild("PanelMain/Eff_Damaged").gameObject;
+		ui.spriteStageClear = Get<UISprite>(anchor, "PanelLabel/Sprite (StageClear)");
+		ui.buttonContinue = Get<UIImageButton>(anchor, "PanelLabel/Button (Continue)");
+		ui.spriteCountdown = Get<UISprite>(anchor, "PanelLabel/Sprite (Countdown)");
+		ui.spriteContinueText = Get<UISprite>(anchor, "PanelLabel/Sprite (ContinueText)");
+		ui.waveClear = anchor.FindChild("PanelLabel/WaveClear").gameObject;
+		ui.waveStart = anchor.FindChild("PanelLabel/WaveStart").gameObject;
+		ui.waveClear.transform.localPosition = ui.waveStart.transform.localPosition = new Vector3(1300f, 150f, 0f);
+		// A tap on the boss camera's view skips the boss scene.
+		UIEventListener.Get(bossCamera).onPress += (UIEventListener.BoolDelegate)Delegate.CreateDelegate(typeof(UIEventListener.BoolDelegate), ui, "ButtonSkipPressed");
 
 		TutorialManager tutorial = Get<TutorialManager>(anchor, "PanelTutorial");
 		ui.panelTutorial = tutorial.GetComponent<UIPanel>();
@@ -147,7 +158,8 @@ public static class SceneBuilder
 		tutorial.skillIconSpriteList = new List<UISprite>();
 		for (int i = 0; i < 6; i++) tutorial.skillIconSpriteList.Add(Get<UISprite>(tutorial.transform, "SkillIcon" + i));
 
-		foreach (string hidden in new[] { "PanelTutorial", "PanelModeResult", "PanelEventResult", "PanelInAppConfirm",
+		foreach (string hidden in new[] { "PanelTutorial", "PanelModeResult", "PanelEventResult", "PanelInAppConfirm", "PanelLabel/Sprite (StageClear)", "PanelLabel/Sprite (darkBG)",
+			"PanelModeResult/RightAnchor/Buttons/Button (Next)",
 			"PanelMain/CenterAnchor/MonsterHP", "PanelMain/CenterAnchor/MonsterHPMidBoss", "PanelMain/CenterAnchor/MonsterHPBoss" })
 			anchor.FindChild(hidden).gameObject.SetActive(false);
 	}
