@@ -101,4 +101,80 @@ public class GameResultsTests
 		Assert.False(Active(Combo));
 		Assert.Equal(6, GIS.GetBestComboCnt());
 	}
+
+	[Fact]
+	public void EachHitShowsItsNumberOnAFreeLabelThatRisesAndGoesAndTheBestDamageIsKept()
+	{
+		StartFirstStage();
+		Walk(0.7f);
+		Play.Click(Attack);
+		Play.Wait(0.45f);
+		Play.Click(Attack);
+		Play.Wait(0.45f);
+		Play.Click(Attack);
+		DamageLabel[] labels = Play.Find(UI + "/PanelMain/CenterAnchor").GetComponentsInChildren<DamageLabel>();
+		Assert.Equal(new[] { "17", "17", "18" }, System.Array.ConvertAll(labels, l => l.GetComponent<UILabel>().text));
+		Assert.True(labels[0].transform.localPosition.y > labels[2].transform.localPosition.y + 50f);
+		Play.Wait(1f);
+		Assert.DoesNotContain(labels, l => l._isActive);
+		Play.Click(Attack);
+		Assert.True(labels[0]._isActive);
+		Assert.Equal(18, GIS.GetBestDamage());
+	}
+
+	[Fact]
+	public void TheFirstPlayShowsTheBasePagesThenTheNewSkillAndClosingSavesThemAndStartsTheTitle()
+	{
+		Play.Start("SceneGame", (DefineType.SkillAmos, "0, 1, 0"));
+		Assert.Equal("Ui_MoveController", Play.Get<UISprite>(Tutorial + "/Sprite (Info)").spriteName);
+		Assert.Equal("[f0ebdc]Drag the pad on the left to move.", Play.Text(Tutorial + "/Label (Info)"));
+		Assert.False(Active(Tutorial + "/Button (Back)"));
+		Play.Click(Tutorial + "/Button (Next)");
+		Assert.Equal("Ui_MoveController02", Play.Get<UISprite>(Tutorial + "/Sprite (Info)").spriteName);
+		Play.Click(Tutorial + "/Button (Back)");
+		Assert.Equal("Ui_MoveController", Play.Get<UISprite>(Tutorial + "/Sprite (Info)").spriteName);
+		for (int i = 0; i < 4; i++) Play.Click(Tutorial + "/Button (Next)");
+		Assert.Equal("Ui_potion", Play.Get<UISprite>(Tutorial + "/Sprite (Info)").spriteName);
+		Assert.False(Active(Tutorial + "/Button (Next)"));
+		Play.Click(Tutorial + "/Button (Close)");
+		Assert.Equal(1, DefineManager.Instance().GetDefine(DefineType.PlayTutorial));
+		Assert.Equal("Ch01_Skill02", Play.Get<UISprite>(Tutorial + "/Sprite (InfoImage)").spriteName);
+		Assert.False(Active(Title));
+		Play.Click(Tutorial + "/Button (Close)");
+		Assert.Equal("clear", PlayerPrefs.GetString("tutorialSkill_1"));
+		Assert.False(Active(Tutorial));
+		Assert.True(Active(Title));
+
+		Play.Load("SceneGame");
+		Assert.Equal("Ui_PlayerChange01", Play.Get<UISprite>(Tutorial + "/Sprite (Info)").spriteName);
+		Assert.True(Active(Tutorial + "/Button (Close)"));
+	}
+
+	[Fact]
+	public void TheBossIntroHidesTheHUDLowersTheMusicAndATapSkipsItBackToTheFight()
+	{
+		StartStage(0, 0, 4, (DefineType.WeaponAmos, StrongWeapon));
+		Play.Wait(3f);
+		Walk(1f);
+		HoldAttack(1.3f);
+		Walk(2.5f);
+		Play.Click(Attack);
+		Play.Wait(0.5f);
+		Play.Click(Attack);
+		GameObject bossCamera = GameUIManager.GetSharedInstance().GetBossCameraObject();
+		AudioSource music = AudioManager.GetSharedInstance().GetAudioSource("BGM_Play");
+		Assert.True(bossCamera.activeInHierarchy);
+		Assert.Equal("Minotaur", Play.Text(Title + "/BossObject/Label (Boss_Title)"));
+		Assert.False(Active(UI + "/PanelMain"));
+		Assert.Equal(0.3f, music.volume);
+		Play.Wait(2f);
+		UICamera.Press(bossCamera);
+		Assert.False(bossCamera.activeSelf);
+		Assert.False(Active(Title));
+		Assert.True(Active(UI + "/PanelMain"));
+		Assert.True(Active("CharacterManager/Player1/Angel1"));
+		Assert.Equal(1f, music.volume);
+		Walk(2.5f);
+		Assert.Equal(3, GIS.GetLastMonsterGroup());
+	}
 }
