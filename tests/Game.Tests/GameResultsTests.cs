@@ -177,4 +177,97 @@ public class GameResultsTests
 		Walk(2.5f);
 		Assert.Equal(3, GIS.GetLastMonsterGroup());
 	}
+
+	[Fact]
+	public void TheWaveGameCountsItsWavesAndItsClearCountsUpTheScoreKeepsTheBestAndGoesToTheBonus()
+	{
+		StartMode(Constants.GAME_TYPE.WAVEGAME, -1);
+		Assert.Equal("1", Play.Text(Right + "/WaveObject/Label (Wave)"));
+		Assert.False(Active(Right + "/TimeAttackObject"));
+		Walk(1f);
+		HoldAttack(1.3f);
+		Assert.Equal("2", Play.Text(Right + "/WaveObject/Label (Wave)"));
+		Assert.Equal(new Vector3(0f, 150f, 0f), GameUIManager.GetSharedInstance().waveClear.transform.localPosition);
+		HoldAttack(1.3f);
+		Assert.Equal("3", Play.Text(Right + "/WaveObject/Label (Wave)"));
+		HoldAttack(1.7f);
+		Assert.True(Active(Board + "/WaveScoreTitle"));
+		Assert.False(Active(Right + "/ButtonPause"));
+		WaitUntil(() => Active(Board + "/RightAnchor/Buttons/Button (Next)"), 15f);
+		Assert.Equal("[f0ebdc]1,000", Score("BaseScore"));
+		Assert.Equal("[f0ebdc]1,940", Score("MonsterScore"));
+		Assert.Equal("[f0ebdc]5,000", Score("StageScore"));
+		Assert.Equal("[f7f5ef]7,940", Score("Score"));
+		Assert.Equal(7940, GIS.GetWaveScore());
+		Play.Click(Board + "/RightAnchor/Buttons/Button (Next)");
+		Play.WaitForScene("SceneClearBonus", 1f);
+	}
+
+	[Fact]
+	public void TheTimeAttackTimerRunsAndItsClearCountsUpTheScoreAndKeepsTheBest()
+	{
+		StartMode(Constants.GAME_TYPE.TIMEATTACK, -2);
+		Assert.Equal("0:03", Play.Text(Right + "/TimeAttackObject/Label (Time)"));
+		Assert.False(Active(Right + "/WaveObject"));
+		Walk(1.2f);
+		HoldAttack(5f);
+		Assert.True(Active(UI + "/PanelLabel/Sprite (StageClear)"));
+		WaitUntil(() => Active(Board + "/RightAnchor/Buttons/Button (Next)"), 20f);
+		Assert.True(Active(Board + "/TimeAttackScoreTitle"));
+		Assert.Equal("[f0ebdc]11", Score("BaseScore"));
+		Assert.Equal("[f0ebdc]11", Score("MonsterScore"));
+		Assert.Equal("[f0ebdc]1,440", Score("StageScore"));
+		Assert.Equal("[eb3213]" + (GIS.GetDamagedCnt() * 5500).ToString("n0"), Score("TimeScore"));
+		Assert.Equal("[f7f5ef]" + Mathf.Max(0, 11 + 11 + 1440 - GIS.GetDamagedCnt() * 5500).ToString("n0"), Score("Score"));
+		Assert.Equal(Mathf.Max(0, 11 + 11 + 1440 - GIS.GetDamagedCnt() * 5500), GIS.GetTimeAttackKillScore());
+	}
+
+	[Fact]
+	public void AGameOverInTheWaveGameShowsTheScoreBoardAndNextGoesToTheMenu()
+	{
+		StartMode(Constants.GAME_TYPE.WAVEGAME, -1, 2);
+		Walk(1f);
+		WaitUntil(() => Active(Continue), 8f);
+		WaitUntil(() => Active(Continue + "/SpriteGameOver"), 8f);
+		Play.Wait(1.1f);
+		Assert.False(Active(Board));
+		Play.Wait(2f);
+		Assert.False(Active(Continue));
+		Assert.True(Active(Board + "/WaveScoreTitle"));
+		Assert.True(GIS.GetTimeScore() > 0);
+		WaitUntil(() => Active(Board + "/RightAnchor/Buttons/Button (Next)"), 15f);
+		Assert.Equal("[f0ebdc]0", Score("StageScore"));
+		Assert.Equal("[f7f5ef]" + GIS.GetStageScore(false).ToString("n0"), Score("Score"));
+		Play.Click(Board + "/RightAnchor/Buttons/Button (Next)");
+		Play.WaitForScene("9.SceneLoad", 0.1f);
+		Play.WaitForScene("3.SceneMenu", 4f);
+	}
+
+	[Fact]
+	public void TheBarFollowsTheHeroGoBlinksOnAClearWayAndAnArrowPointsAtEachMonsterOffScreen()
+	{
+		StartStage(0, 0, 2, (DefineType.WeaponAmos, StrongWeapon));
+		Play.Wait(3f);
+		Walk(0.7f);
+		HoldAttack(0.5f);
+		Play.Wait(0.7f);
+		UISprite go = Play.Get<UISprite>(Right + "/GoSprites/Sprite (Txt_Go)");
+		Assert.Equal(0f, go.alpha);
+		Play.Wait(0.7f);
+		Assert.Equal(1f, go.alpha);
+		Assert.Equal(HeroX / 3000f, Play.Get<UISlider>(UI + "/PanelMain/CenterAnchor/Navigators").sliderValue, 2);
+		// A narrower screen: the whole next group is over half a screen away when it appears.
+		Screen.width = 800;
+		try
+		{
+			Play.Press(Pad, 260f, 160f);
+			WaitUntil(() => GIS.GetLastMonsterGroup() == 2, 3f);
+			Play.Release(Pad);
+			WaitUntil(() => Active(UI + "/PanelMain/CenterAnchor/MonsterNavigation(Clone)"), 1f);
+			UISprite[] arrows = Play.Find(UI + "/PanelMain/CenterAnchor").GetComponentsInChildren<UISprite>();
+			Assert.Equal(3, System.Array.FindAll(arrows, a => a.name == "MonsterNavigation(Clone)").Length);
+			Assert.All(System.Array.FindAll(arrows, a => a.name == "MonsterNavigation(Clone)"), a => Assert.Equal(440f, a.transform.localPosition.x));
+		}
+		finally { Screen.width = 1136; }
+	}
 }
