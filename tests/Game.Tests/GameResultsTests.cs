@@ -270,4 +270,62 @@ public class GameResultsTests
 		}
 		finally { Screen.width = 1136; }
 	}
+
+	[Fact]
+	public void AFireballFliesFromTheShooterToTheTargetAndDealsItsDamageThere()
+	{
+		StartFirstStage((DefineType.SkillAndra, "0, 1, 0"));
+		Play.Click(Swap);
+		Play.Click(Right + "/skill2");
+		GameStageDataObject.MonsterData imp = GameStageManager.GetSharedInstance().GetGameStageDataObject().listMonsters[0];
+		Transform fireball = Play.Find("Fireball_2(Clone)").transform;
+		Assert.InRange(fireball.position.x, 0f, 30f);
+		Assert.Equal(0.8f, fireball.position.y);
+		Play.Wait(0.2f);
+		Assert.InRange(fireball.position.x, 180f, 240f);
+		Assert.Equal(60, imp.nHP);
+		Play.Wait(0.2f);
+		Assert.False(Active("Fireball_2(Clone)"));
+		Assert.True(imp.bDead);
+		Assert.Equal(260, GIS.GetBestDamage());
+	}
+
+	[Fact]
+	public void TheWeaponTrailFollowsTheBaseAndTipWhileOnAndClearsWhenTurnedOff()
+	{
+		StartFirstStage();
+		Mesh trail = Play.Get<MeshFilter>("CharacterManager/Player1/Weapon/WeaponTrail").mesh;
+		Assert.Empty(trail.vertices);
+		Play.Click(Attack);
+		Play.Press(Pad, 260f, 160f);
+		Play.Wait(0.2f);
+		Vector3[] v = trail.vertices;
+		Assert.True(Vector3.Distance(new Vector3(HeroX, 0f, 0f), v[0]) < 0.1f && Vector3.Distance(new Vector3(HeroX, 80f, 0f), v[1]) < 0.1f);
+		Assert.True(Vector3.Distance(Vector3.zero, v[v.Length - 2]) < 0.1f && Vector3.Distance(new Vector3(0f, 80f, 0f), v[v.Length - 1]) < 0.1f);
+		Play.Wait(0.3f);
+		Play.Release(Pad);
+		Assert.Empty(trail.vertices);
+	}
+
+	[Fact]
+	public void ClosingTheRedSoulShopInTheGameResumesTheContinueCountdown()
+	{
+		StartStage(2, 0, 0);
+		Play.Wait(3f);
+		Walk(0.7f);
+		WaitUntil(() => Active(Continue), 8f);
+		Play.Click(Continue + "/TweenObject/Button (Continue)");
+		Play.Click(Popup + "/ButtonOk");
+		Play.Click(Popup + "/ButtonOk");
+		Assert.True(Active(UI + "/PanelInapp(Clone)"));
+		UISprite count = Play.Get<UISprite>(Continue + "/TweenObject/Sprite (Txt_Count)");
+		string before = count.spriteName;
+		Play.Wait(2f);
+		Assert.Equal(before, count.spriteName);
+		Play.Click(UI + "/PanelInapp(Clone)/Button (Confirm)");
+		Assert.False(Active(UI + "/PanelInapp(Clone)"));
+		Assert.False(GIS.GetPayMent());
+		Play.Wait(1f);
+		Assert.NotEqual(before, count.spriteName);
+	}
 }
