@@ -137,7 +137,7 @@ public class CharacterManager : MonoBehaviour
 	/// Damage to a monster: its HP bars, the damage number and the combo; at 0 HP the kill is
 	/// counted, its black soul earned and the stage told.
 	/// </summary>
-	public void HitMonster(GameStageDataObject.MonsterData monster, int damage)
+	public void HitMonster(GameStageDataObject.MonsterData monster, int damage, bool isCritical = false)
 	{
 		GameUIManager ui = GameUIManager.GetSharedInstance();
 		GameStageManager stage = GameStageManager.GetSharedInstance();
@@ -150,7 +150,7 @@ public class CharacterManager : MonoBehaviour
 		monster.hpBar.transform.position = monster.gameObject.transform.position + new Vector3(0f, 120f, 0f);
 		monster.hpBar.SetHPPercent(percentage, monster.name);
 		ui.ShowMonsterHP(percentage, monster.nType, monster.name);
-		DamageLabelManager.GetSharedInstance().OutDamage(Camera.main.WorldToScreenPoint(monster.gameObject.transform.position), damage, false);
+		DamageLabelManager.GetSharedInstance().OutDamage(Camera.main.WorldToScreenPoint(monster.gameObject.transform.position), damage, isCritical);
 		ui.ShowHitCombo();
 		if (0 < monster.nHP)
 		{
@@ -199,7 +199,9 @@ public class CharacterManager : MonoBehaviour
 		GameStageDataObject.MonsterData target = GetNearestMonster(player.transform.localPosition.x, kReach);
 		if (IsTakingOrders() && player.Attack() && target != null)
 		{
-			HitMonster(target, player.GetAttack());
+			// One swing in ten is a critical hit, for double damage.
+			bool isCritical = Random.value < 0.1f;
+			HitMonster(target, player.GetAttack() * (isCritical ? 2 : 1), isCritical);
 		}
 	}
 

@@ -103,7 +103,7 @@ public class GameResultsTests
 	}
 
 	[Fact]
-	public void EachHitShowsItsNumberOnAFreeLabelThatRisesAndGoesAndTheBestDamageIsKept()
+	public void EachHitShowsItsNumberOnAFreeLabelCriticalHitsMarkedAndTheBestDamageIsKept()
 	{
 		StartFirstStage();
 		Walk(0.7f);
@@ -119,7 +119,10 @@ public class GameResultsTests
 		Assert.DoesNotContain(labels, l => l._isActive);
 		Play.Click(Attack);
 		Assert.True(labels[0]._isActive);
-		Assert.Equal(18, GIS.GetBestDamage());
+		Assert.Equal("36", labels[0].GetComponent<UILabel>().text);
+		Assert.Equal(Color.yellow.b, labels[0].GetComponent<UILabel>().color.b);
+		Assert.Equal(Color.white.b, labels[2].GetComponent<UILabel>().color.b);
+		Assert.Equal(36, GIS.GetBestDamage());
 	}
 
 	[Fact]

@@ -15,6 +15,7 @@ public static class Play
 	public static void Start(string scene, params (DefineType key, object value)[] save)
 	{
 		Engine.Reset();
+		UnityEngine.Random.InitState(7);
 		PlayerPrefs.DeleteAll();
 		Log.Clear();
 		Constants.SystemLanguage = Constants.Language.English;
