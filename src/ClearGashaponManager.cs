@@ -647,19 +647,9 @@ public class ClearGashaponManager : MonoBehaviour
         if (isEnchantGasha && !isFinalPost)
             plusRedSoul -= PRICE_RED_SOUL_GASHA;
 
-        Hashtable hs = new Hashtable();
-        hs.Add("id", GIS.GetUserID());
-        hs.Add("gold", plusGold);
-        hs.Add("blacksoul", plusBlackSoul);
-        hs.Add("redsoul", plusRedSoul);
-        Hashtable resultHs = new Hashtable();
-        resultHs.Add("0", hs);
-
-        WWWForm form = new WWWForm();
-        form.AddField("datas", Encoder.AES_encrypt(JSONPaser.Encoding(resultHs)));
         // The answer to a final post comes after this scene has gone, so the kept storage waits for it.
         MonoBehaviour waiter = isFinalPost ? (MonoBehaviour)GIS : this;
-        waiter.StartCoroutine(WaitForGoodsInfo(new WWW(url, form), isFinalPost, isEnchantGasha, goodsType, multipleNum, plusGold, plusBlackSoul, plusRedSoul, callPos));
+        waiter.StartCoroutine(WaitForGoodsInfo(GIS.PostGoodsToServer(url, plusGold, plusBlackSoul, plusRedSoul), isFinalPost, isEnchantGasha, goodsType, multipleNum, plusGold, plusBlackSoul, plusRedSoul, callPos));
     }
 
     /// <summary>
@@ -700,15 +690,9 @@ public class ClearGashaponManager : MonoBehaviour
     public void PostPotionInfoToServer(string url, int potionIndex)
     {
         Hashtable hs = new Hashtable();
-        hs.Add("id", GIS.GetUserID());
         hs.Add("potion", potionIndex);
         hs.Add("count", GIS.GetPotion(potionIndex));
-        Hashtable resultHs = new Hashtable();
-        resultHs.Add("0", hs);
-
-        WWWForm form = new WWWForm();
-        form.AddField("datas", Encoder.AES_encrypt(JSONPaser.Encoding(resultHs)));
-        StartCoroutine(WaitForPotionInfo(new WWW(url, form)));
+        StartCoroutine(WaitForPotionInfo(GIS.PostRecordToServer(url, hs)));
     }
 
     public IEnumerator WaitForPotionInfo(WWW www)
@@ -723,17 +707,11 @@ public class ClearGashaponManager : MonoBehaviour
     public void PostStageInfoToServer(string url)
     {
         Hashtable hs = new Hashtable();
-        hs.Add("id", GIS.GetUserID());
         hs.Add("gametype", GIS.GetGameType());
         hs.Add("difficulty", GIS.GetStageDifficulty());
         hs.Add("stage", GIS.GetSelectedDungeonStage());
         hs.Add("dungeon", GIS.GetSelectedDungeonIndex());
-        Hashtable resultHs = new Hashtable();
-        resultHs.Add("0", hs);
-
-        WWWForm form = new WWWForm();
-        form.AddField("datas", Encoder.AES_encrypt(JSONPaser.Encoding(resultHs)));
-        StartCoroutine(WaitForStageInfo(new WWW(url, form)));
+        StartCoroutine(WaitForStageInfo(GIS.PostRecordToServer(url, hs)));
     }
 
    public IEnumerator WaitForStageInfo(WWW www)

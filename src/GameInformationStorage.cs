@@ -417,18 +417,33 @@ public class GameInformationStorage : MonoBehaviour
 	/// </summary>
 	public void PostGoodsInfoToServer(string url, int gold, int blackSoul, int redSoul, string callPos = "")
 	{
+		StartCoroutine(WaitForGoodsInfo(PostGoodsToServer(url, gold, blackSoul, redSoul), callPos));
+	}
+
+	/// <summary>
+	/// Posts a change of goods of this user to the game server.
+	/// </summary>
+	public WWW PostGoodsToServer(string url, int gold, int blackSoul, int redSoul)
+	{
 		Hashtable hs = new Hashtable();
-		hs.Add("id", GetUserID());
 		hs.Add("gold", gold);
 		hs.Add("blacksoul", blackSoul);
 		hs.Add("redsoul", redSoul);
+		return PostRecordToServer(url, hs);
+	}
 
+	/// <summary>
+	/// Posts one record of this user to the game server: {"0": record} as the encrypted "datas" field.
+	/// </summary>
+	public WWW PostRecordToServer(string url, Hashtable record)
+	{
+		record["id"] = GetUserID();
 		Hashtable resultHs = new Hashtable();
-		resultHs.Add("0", hs);
+		resultHs.Add("0", record);
 
 		WWWForm form = new WWWForm();
 		form.AddField("datas", Encoder.AES_encrypt(JSONPaser.Encoding(resultHs)));
-		StartCoroutine(WaitForGoodsInfo(new WWW(url, form), callPos));
+		return new WWW(url, form);
 	}
 
 	private IEnumerator WaitForGoodsInfo(WWW www, string callPos)
