@@ -4,7 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// The hero's equipment: tabs for weapons, angels and items, the ten items of the tab, and the
 /// picked item's name, level and attack. Equip saves the pick as the equipped one, enchant opens the
-/// enchant panel, and a weapon at level 999 evolves (stored as 1000 + level, from level 1).
+/// enchant panel, and a weapon at level 999 evolves (stored as 1000 + level, from level 1). On the
+/// item tab, HP potions are bought for gold and Holy Grails for red soul, ten of each at most.
 /// </summary>
 public class ItemShopPanelManager : MonoBehaviour {
 
@@ -23,10 +24,14 @@ public class ItemShopPanelManager : MonoBehaviour {
 	private UIButton					_equipButton;
 	private UIButton					_enchantButton;
 	private UIButton					_evolveButton;
+	private UIButton					_buyButton;
 
 	// Black soul per level of enchant, by item index.
 	private static readonly int[]		_weaponEnchantPrice					= { 10, 15, 20, 30, 40, 50, 65, 80, 100, 120 };
 	private static readonly int[]		_angelEnchantPrice					= { 10, 15, 20, 30, 40, 50, 65, 80, 100, 120 };
+	// The HP potion (item 0) in gold and the Holy Grail (item 1) in red soul, as the continue
+	// panel charges for it.
+	private static readonly int[]		_itemPrice							= { 100, 100 };
 
 	void Awake() {
 		GIS = GameInformationStorage.GetSharedInstance();
@@ -47,10 +52,12 @@ public class ItemShopPanelManager : MonoBehaviour {
 		_equipButton					= transform.FindChild("Button (Equip)").GetComponent<UIButton>();
 		_enchantButton					= transform.FindChild("Button (Enchant)").GetComponent<UIButton>();
 		_evolveButton					= transform.FindChild("Button (Evolve)").GetComponent<UIButton>();
+		_buyButton						= transform.FindChild("Button (Buy)").GetComponent<UIButton>();
 
 		UIEventListener.Get(_equipButton.gameObject).onClick				+= ProcessEquipButton;
 		UIEventListener.Get(_enchantButton.gameObject).onClick				+= ProcessEnchantButton;
 		UIEventListener.Get(_evolveButton.gameObject).onClick				+= ProcessEvolveButton;
+		UIEventListener.Get(_buyButton.gameObject).onClick					+= ProcessBuyButton;
 	}
 
 	/// <summary>
@@ -93,6 +100,7 @@ public class ItemShopPanelManager : MonoBehaviour {
 		_equipButton.transform.FindChild("Label").GetComponent<UILabel>().text		= ScriptManager.Instance.GetLabel(106);
 		_enchantButton.transform.FindChild("Label").GetComponent<UILabel>().text	= ScriptManager.Instance.GetLabel(94);
 		_evolveButton.transform.FindChild("Label").GetComponent<UILabel>().text		= ScriptManager.Instance.GetLabel(107);
+		_buyButton.transform.FindChild("Label").GetComponent<UILabel>().text		= ScriptManager.Instance.GetLabel(138);
 	}
 
 	/// <summary>
@@ -100,12 +108,20 @@ public class ItemShopPanelManager : MonoBehaviour {
 	/// </summary>
 	private void SelectTab(ItemShopType type) {
 		_shopType						= type;
+		_shopIndex						= Mathf.Max(0, GetEquippedIndex());
+		SetItemInfo();
+	}
+
+	/// <summary>
+	/// Shows the tab's items with their levels or counts.
+	/// </summary>
+	private void SetItemList() {
 		CharacterType character			= GIS.GetCurrentCharacterType();
 
 		for (int i = 0; i < _itemButtonList.Count; i++) {
 			UISprite icon				= _itemButtonList[i].transform.FindChild("Sprite (Icon)").GetComponent<UISprite>();
 			UILabel level				= _itemButtonList[i].transform.FindChild("Label (Level)").GetComponent<UILabel>();
-			switch (type) {
+			switch (_shopType) {
 				case ItemShopType.Weapon:
 					int weaponLevel		= GIS.GetWeaponList(character)[i];
 					icon.spriteName		= (character == CharacterType.AMOS ? "Ch01_Weapon" : "Ch02_Weapon") + string.Format("{0:00}", i + 1) + (weaponLevel > 1000 ? "C" : "");
@@ -122,9 +138,6 @@ public class ItemShopPanelManager : MonoBehaviour {
 			}
 			_itemButtonList[i].transform.FindChild("Sprite (Equip)").gameObject.SetActive(i == GetEquippedIndex());
 		}
-
-		_shopIndex						= Mathf.Max(0, GetEquippedIndex());
-		SetItemInfo();
 	}
 
 	/// <summary>
@@ -150,9 +163,11 @@ public class ItemShopPanelManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Shows the picked item's name, level and attack, and which of equip, enchant and evolve apply.
+	/// Shows the tab's items and the picked item's name, level and attack, and which of equip,
+	/// enchant, evolve and buy apply.
 	/// </summary>
 	public void SetItemInfo() {
+		SetItemList();
 		CharacterType character			= GIS.GetCurrentCharacterType();
 		int level						= GetItemLevel();
 
@@ -180,6 +195,8 @@ public class ItemShopPanelManager : MonoBehaviour {
 		_equipButton.isEnabled			= level > 0 && _shopIndex != GetEquippedIndex();
 		_enchantButton.isEnabled		= level > 0 && level != 999 && level != 1999;
 		_evolveButton.gameObject.SetActive(_shopType == ItemShopType.Weapon && level == 999);
+		_buyButton.gameObject.SetActive(_shopType == ItemShopType.Misc && _shopIndex < _itemPrice.Length);
+		_buyButton.isEnabled			= level < 10;
 	}
 
 	private void ProcessTabButton(GameObject sender) {
@@ -222,6 +239,43 @@ public class ItemShopPanelManager : MonoBehaviour {
 		SaveWeaponList(levels, GIS.GetCurrentCharacterEquipmenetWeapon());
 		GIS.ReloadData();
 		GetMenuSceneManager()._evolvePanelManager.Open(_shopIndex);
+	}
+
+	/// <summary>
+	/// Asks to buy one of the picked item for its currency, or offers that currency's shop.
+	/// </summary>
+	private void ProcessBuyButton(GameObject sender) {
+		AudioManager.GetSharedInstance().PlaySoundWithName("button");
+		MenuSceneManager menu			= GetMenuSceneManager();
+		string price					= _itemPrice[_shopIndex].ToString("n0");
+		string name						= ScriptManager.Instance.GetLabel(58 + _shopIndex);
+		if (_shopIndex == 0) {
+			if (GIS.GetGold() >= _itemPrice[0])
+				menu._popupManager.SetPopupType(PopupManager.PopupType.BuyItemForGold, BuyItem, price, name);
+			else
+				menu._popupManager.SetPopupType(PopupManager.PopupType.EnoughGold, menu.AddGold);
+		} else {
+			if (GIS.IsHaveRedSoul(_itemPrice[1]))
+				menu._popupManager.SetPopupType(PopupManager.PopupType.BuyItemForRedSoul, BuyItem, price, name);
+			else
+				menu._popupManager.SetPopupType(PopupManager.PopupType.EnoughRedSoul, menu.AddRedSoul);
+		}
+	}
+
+	/// <summary>
+	/// Popup callback: spends the price, saves one more of the item and counts it for the mission.
+	/// </summary>
+	private void BuyItem(object obj) {
+		if (_shopIndex == 0)
+			GIS.AddGold(-_itemPrice[0]);
+		else
+			GIS.UseRedSoul(_itemPrice[1]);
+		List<int> items					= new List<int>(GIS.GetMiscList());
+		items[_shopIndex]++;
+		GIS.SetPotions(items[0], items[1], items[2], items[3], items[4], items[5], items[6], items[7], items[8], items[9]);
+		MissionManager.Instance().BuyPotion();
+		SetItemInfo();
+		GetMenuSceneManager().RefreshLabel();
 	}
 
 	/// <summary>

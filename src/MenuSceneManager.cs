@@ -619,14 +619,15 @@ public class MenuSceneManager : MonoBehaviour {
 		transform.FindChild("PanelMain/LeftAnchor/Sprite (Ui_NameBg)/Label").GetComponent<UILabel>().text 			= (_currentCharacterType == CharacterType.AMOS ? ScriptManager.Instance.GetLabel(20) : ScriptManager.Instance.GetLabel(21));
 		
 		
-		// In the skin menu the new hero previews its skin weapon. Otherwise it shows the item the
-		// shop has selected, and the shop and skill panels switch to the new hero.
+		// In the skin menu the new hero previews its skin weapon on its skin page. Otherwise the
+		// shop and skill panels switch to the new hero, which shows the item the shop then picks.
 		if (_currentMenuType == MenuType.Skin) {
 			SetCharacterEquipmenent(ItemShopType.Skin, 1);
+			_skinPanelManager.Open();
 		} else {
+			_itemShopPanelManager.SwitchCharacter();
 			SetCharacterEquipmenent(_itemShopPanelManager.GetShopType(), _itemShopPanelManager.GetShopIndex());
 		
-			_itemShopPanelManager.SwitchCharacter();
 			_skillPanelManager.SwitchCharacter();
 		}
 		

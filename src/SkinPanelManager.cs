@@ -111,17 +111,23 @@ public class SkinPanelManager : MonoBehaviour
         AudioManager.GetSharedInstance().PlaySoundWithName("button"); 
         string skinName = GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == CharacterType.AMOS ? ScriptManager.Instance.GetLabel(132) :
         	                                                                                                                                 ScriptManager.Instance.GetLabel(133);
-        // The popup shows a fixed price of "200"; the purchase itself happens only in the BuySkin
-        // callback.
-        _menuSceneManager._popupManager.SetPopupType(PopupManager.PopupType.BuySkin,BuySkin,skinName, "200", sender);                                                                                                 
+        // A skin costs 200 red souls, spent only in the BuySkin callback; with fewer the popup
+        // offers the red soul shop.
+        if (GameInformationStorage.GetSharedInstance().IsHaveRedSoul(200)) {
+            _menuSceneManager._popupManager.SetPopupType(PopupManager.PopupType.BuySkin,BuySkin,skinName, "200", sender);                                                                                                 
+        } else {
+            _menuSceneManager._popupManager.SetPopupType(PopupManager.PopupType.EnoughRedSoul, _menuSceneManager.AddRedSoul);
+        }
 	}
     
     /// <summary>
-    /// Marks the skin as owned but not equipped and switches the page to the equip state without
-    /// reopening it.
+    /// Spends the 200 red souls, marks the skin as owned but not equipped and switches the page to
+    /// the equip state without reopening it.
     /// </summary>
     private void BuySkin(object sender)
     {
+		GameInformationStorage.GetSharedInstance().UseRedSoul(200);
+		_menuSceneManager.RefreshLabel();
 		if(GameInformationStorage.GetSharedInstance().GetCurrentCharacterType() == CharacterType.AMOS) {
 			DefineManager.Instance().SetDefine(DefineType.SkinAmos,1);
 	    } else {

@@ -48,15 +48,19 @@ public class MenuTests
 	[Fact]
 	public void SwitchHeroSwapsTheHeroAndItsShopAndTurnsByDrag()
 	{
-		Open();
+		Open((DefineType.WeaponAmos, "0001, 0001, 0000, 0000, 0000, 0000, 0000, 0000, 0000, 0000, 1"));
 		Play.Click(Left + "/Button (SwitchCharacter)");
 		Assert.Equal(CharacterType.ANDRA, GameInformationStorage.GetSharedInstance().GetCurrentCharacterType());
 		Assert.Equal("Andra", Play.Text(Left + "/Sprite (Ui_NameBg)/Label"));
 		Assert.Equal("Ch02_Weapon01", Play.Get<UISprite>(Right + "/PanelItemShop(Clone)/Item0/Sprite (Icon)").spriteName);
+		Assert.True(Active(Left + "/Andra/AndraW01"));
+		Assert.False(Active(Left + "/Andra/AndraW02"));
 		Assert.False(UICamera.Click(Play.Find(Left + "/Button (SwitchCharacter)")));
 		Play.Wait(1f);
 		Play.Click(Left + "/Button (SwitchCharacter)");
 		Assert.Equal(CharacterType.AMOS, GameInformationStorage.GetSharedInstance().GetCurrentCharacterType());
+		Assert.True(Active(Left + "/Amos/AmosW02"));
+		Assert.False(Active(Left + "/Amos/AmosW01"));
 
 		Transform amos = Play.Find(Left + "/Amos").transform;
 		float before = amos.localEulerAngles.y;
