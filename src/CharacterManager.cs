@@ -62,12 +62,14 @@ public class CharacterManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Finds the hero's closest monster and the monsters off screen; each monster in reach of a
-	/// standing hero strikes once a second.
+	/// Keeps the camera on the hero, finds the hero's closest monster and the monsters off screen;
+	/// each monster in reach of a standing hero strikes once a second.
 	/// </summary>
 	void Update()
 	{
 		PlayerObject player = GetPlayerObject();
+		Transform camera = Camera.main.transform;
+		camera.position = new Vector3(player.transform.position.x, camera.position.y, camera.position.z);
 		GameStageDataObject.MonsterData closest = GetNearestMonster(player.transform.localPosition.x, kReach);
 		player.closestMonster = closest == null ? null : closest.gameObject;
 
@@ -91,8 +93,8 @@ public class CharacterManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A blow of the monster: a dashing hero evades it; a hero brought to 0 HP falls and the HUD
-	/// offers to continue.
+	/// A blow of the monster: a dashing hero evades it; a hit breaks the combo, and a hero brought
+	/// to 0 HP falls and the HUD offers to continue.
 	/// </summary>
 	void StrikePlayer(GameStageDataObject.MonsterData monster)
 	{
@@ -106,6 +108,7 @@ public class CharacterManager : MonoBehaviour
 
 		player.Damage(monster.nAtk);
 		GIS.AddDamagedCnt();
+		ui.CancelCombo();
 		ui.PlayDamagedEffect();
 		ui.PlayWarningEffect();
 		ui.ShowLabel("-" + monster.nAtk, GameUIManager.LABEL_TYPE.LABEL_TYPE_HP_LOSS, player.transform);

@@ -55,8 +55,9 @@ public class GameStageManager : MonoBehaviour
 
 	/// <summary>
 	/// Reads the table's monsters, the difficulty's percent of their HP and attack, and the row of
-	/// the selected act and floor (the game modes use -1 and -2 for both): its groups, split by "|",
-	/// each a list of monster names. The monsters stand hidden along x until their group appears.
+	/// the selected act and floor (a wave game plays row -1 -1, a time attack -2 -2, whatever floor
+	/// is selected): its groups, split by "|", each a list of monster names. The monsters stand
+	/// hidden along x until their group appears.
 	/// </summary>
 	void BuildStage()
 	{
@@ -65,6 +66,10 @@ public class GameStageManager : MonoBehaviour
 		int percent = 100;
 		string groups = string.Empty;
 		string stageKey = GIS.GetSelectedDungeonStage() + "\t" + GIS.GetSelectedDungeonIndex();
+		if (GIS.GetGameType() == Constants.GAME_TYPE.WAVEGAME)
+			stageKey = "-1\t-1";
+		else if (GIS.GetGameType() == Constants.GAME_TYPE.TIMEATTACK)
+			stageKey = "-2\t-2";
 		foreach (string line in ((TextAsset)Resources.Load("InformationXML/Stages")).text.Split('\n'))
 		{
 			string[] field = line.Trim().Split('\t');

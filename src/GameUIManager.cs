@@ -1588,7 +1588,7 @@ public class GameUIManager : MonoBehaviour
         int stageStep = GIS.GetSelectedDungeonStage();
         int stageDetail = GIS.GetSelectedDungeonIndex();
         _bossTweenObject.transform.FindChild("Label (Boss_Title)").GetComponent<UILabel>().text = bossName;
-        _bossTweenObject.transform.FindChild("Label (Boss_dungeon_Title)").GetComponent<UILabel>().text = "[f0ebdc]" + ScriptManager.Instance.GetLabel(stageStep + 109) + " boss";
+        _bossTweenObject.transform.FindChild("Label (Boss_dungeon_Title)").GetComponent<UILabel>().text = "[f0ebdc]" + ScriptManager.Instance.GetLabel(stageStep + 127) + " boss";
         _bossTweenObject.SetActive(true);
 
         for (int i = 0; i < GameObject.Find("Environment(static)").transform.childCount; i++)

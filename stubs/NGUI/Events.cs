@@ -12,7 +12,12 @@ public class UICamera : MonoBehaviour
 
 	static Camera Current()
 	{
-		if (currentCamera == null) currentCamera = Camera.main;
+		// The camera of the UI that takes the touch, as NGUI's event system sets it.
+		if (currentCamera == null)
+		{
+			UICamera ui = (UICamera)FindObjectOfType(typeof(UICamera));
+			currentCamera = ui != null ? ui.GetComponent<Camera>() : Camera.main;
+		}
 		return currentCamera;
 	}
 

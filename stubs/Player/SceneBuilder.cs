@@ -15,7 +15,7 @@ public static class SceneBuilder
 		{ "9.SceneLoad", () => Root<LoadingSceneManager>() },
 		{ "3.SceneMenu", BuildMenu },
 		{ "SceneLogo", ScriptLogoScene },
-		{ "SceneMain", () => GameObject.CreatePlaceholder("Label (Tip)").AddComponent<UILabel>() },
+		{ "SceneMain", () => { GameObject.CreatePlaceholder("Label (Tip)").AddComponent<UILabel>(); LoadSceneManager.GetSharedInstance(); } },
 		{ "SceneCharacterSelection", () => { CharacterSelectionManager selection = Root<CharacterSelectionManager>(); selection.buttonDone = Button<UIImageButton>(selection, "Button (done)", null, null); } },
 		{ "SceneClearBonus", ClearBonusScene },
 		{ "SceneClearGashapon", ClearGashaponScene },
@@ -60,6 +60,10 @@ public static class SceneBuilder
 		effectCamera.AddComponent<Camera>();
 		MenuSceneManager menu = GameObject.CreatePlaceholder("MenuSceneManager", camera.transform).AddComponent<MenuSceneManager>();
 		menu._effectCamera = effectCamera;
+		// The purchase spinner, hidden until a purchase waits.
+		ProgressBarManager spinner = menu.transform.FindChild("Progress").gameObject.AddComponent<ProgressBarManager>();
+		spinner._progressObject = spinner.transform.FindChild("Sprite (Progress)").gameObject;
+		spinner.gameObject.SetActive(false);
 
 		GameObject.CreatePlaceholder("AutoFade").AddComponent<AutoFade>();
 		SwipeMenuManager swipe = Root<SwipeMenuManager>();
@@ -121,8 +125,9 @@ public static class SceneBuilder
 		Transform anchor = ui.transform.FindChild("Camera/Anchor");
 		anchor.parent.gameObject.AddComponent<Camera>();
 		anchor.parent.gameObject.AddComponent<UICamera>();
-		// The pad reads a touch from its rect's corner, its centre less half its scale of 1.
-		anchor.FindChild("PanelMain/LeftAnchor/Button Move").localPosition = new Vector3(160.5f, 160.5f, 0f);
+		// The UI camera's view is centred on it. The pad reads a touch from its rect's corner, its
+		// centre less half its scale of 1, so it stands at 160 160 on the screen.
+		anchor.FindChild("PanelMain/LeftAnchor/Button Move").localPosition = new Vector3(160.5f - Screen.width * 0.5f, 160.5f - Screen.height * 0.5f, 0f);
 		ui.panelLabel = Get<UIPanel>(anchor, "PanelLabel");
 		ui.panelModeResult = Get<UIPanel>(anchor, "PanelModeResult");
 		ui.buttonModeNext = Get<UIImageButton>(anchor, "PanelModeResult/RightAnchor/Buttons/Button (Next)");

@@ -100,9 +100,8 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Maps x and y as they are.</summary>
-		public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
+		/// <summary>Maps a world point relative to the camera, whose centre is the middle of the screen.</summary>
+		public Vector3 WorldToScreenPoint(Vector3 position) { return position - transform.position + new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f); }
 	}
 
 	public class Texture : Object { public int width, height; }

@@ -49,7 +49,7 @@ public class ClearBonusTests
 	/// <summary>A stage of the difficulty cleared; the bonus scene loaded with the seed.</summary>
 	static void Clear(int seed, DungeonType type, int stage, int index, params (DefineType, object)[] save)
 	{
-		Play.Start("SceneMain", save);
+		Play.Start("SceneCharacterSelection", save);
 		GIS.SetSelectedDungeonType(type);
 		GIS.SetSelectedDungeonStage(stage);
 		GIS.SetSelectedDungeonIndex(index);
@@ -166,7 +166,7 @@ public class ClearGashaponTests : IDisposable
 	/// <summary>A game of the mode played; the bonus screen loaded with the seed.</summary>
 	static ClearGashaponManager Bonus(Constants.GAME_TYPE mode, int seed, params (DefineType, object)[] save)
 	{
-		Play.Start("SceneMain", save);
+		Play.Start("SceneCharacterSelection", save);
 		GIS.SetGameType(mode);
 		GIS.SetSelectedDungeonType(DungeonType.Normal);
 		GIS.SetSelectedDungeonIndex(2);

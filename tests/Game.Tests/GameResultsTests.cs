@@ -77,29 +77,44 @@ public class GameResultsTests
 	}
 
 	[Fact]
-	public void HitsInARowRaiseTheComboAndItsBonusUntilTheComboTimeRunsOut()
+	public void HitsInARowRaiseTheComboAndItsBonusUntilTheComboTimeRunsOutOrAMonsterHitsTheHero()
 	{
-		StartFirstStage();
-		Walk(0.7f);
-		HoldAttack(1.7f);
+		StartStage(0, 0, 6, (DefineType.WeaponAmos, StrongWeapon));
+		Play.Wait(3f);
+		Walk(1f);
+		HoldAttack(1.3f);
+		Walk(2.48f);
+		HoldAttack(0.9f);
 		Assert.Equal("[f0ebdc]5", Play.Text(Combo + "/Label (Combo)"));
 		Assert.Equal("[f0ebdc]Damage 110%", Play.Text(Combo + "/Label (Damage)"));
 		Assert.Equal("Txt_Nice", Play.Get<UISprite>(Combo + "/Sprite (Combo)").spriteName);
-		HoldAttack(0.4f);
+		Walk(2.67f);
+		HoldAttack(0.3f);
 		Assert.Equal("[f0ebdc]6", Play.Text(Combo + "/Label (Combo)"));
 		Assert.Equal("[f0ebdc]Damage 120%", Play.Text(Combo + "/Label (Damage)"));
 		Assert.Equal("Txt_Brave", Play.Get<UISprite>(Combo + "/Sprite (Combo)").spriteName);
-		Assert.Equal(17 * 120 / 100, Hero.GetAttack());
+		Assert.Equal(496 * 120 / 100, Hero.GetAttack());
 		Walk(0.5f, 60f);
 		Play.Wait(10f);
 		Assert.False(Active(Combo));
-		Assert.Equal(20, Hero.GetAttack());
+		Assert.Equal(595, Hero.GetAttack());
 		Play.Wait(20f);
-		Assert.Equal(17, Hero.GetAttack());
+		Assert.Equal(496, Hero.GetAttack());
+		Assert.Equal(0, GIS.GetDamagedCnt());
 		Walk(0.5f);
 		Play.Click(Attack);
 		Assert.False(Active(Combo));
 		Assert.Equal(6, GIS.GetBestComboCnt());
+
+		StartFirstStage();
+		Walk(0.7f);
+		HoldAttack(0.6f);
+		Assert.Equal("[f0ebdc]2", Play.Text(Combo + "/Label (Combo)"));
+		Assert.Equal(18, Hero.GetAttack());
+		Play.Wait(0.4f);
+		Assert.NotEqual(0, GIS.GetDamagedCnt());
+		Assert.False(Active(Combo));
+		Assert.Equal(17, Hero.GetAttack());
 	}
 
 	[Fact]
@@ -113,16 +128,18 @@ public class GameResultsTests
 		Play.Wait(0.45f);
 		Play.Click(Attack);
 		DamageLabel[] labels = Play.Find(UI + "/PanelMain/CenterAnchor").GetComponentsInChildren<DamageLabel>();
-		Assert.Equal(new[] { "17", "17", "18" }, System.Array.ConvertAll(labels, l => l.GetComponent<UILabel>().text));
+		Assert.Equal(new[] { "17", "17", "17" }, System.Array.ConvertAll(labels, l => l.GetComponent<UILabel>().text));
 		Assert.True(labels[0].transform.localPosition.y > labels[2].transform.localPosition.y + 50f);
+		// On screen above the imp struck, the camera being on the hero.
+		Assert.Equal(GameStageManager.GetSharedInstance().GetGameStageDataObject().listMonsters[0].gameObject.transform.position.x - HeroX, labels[0].transform.localPosition.x, 2);
 		Play.Wait(1f);
 		Assert.DoesNotContain(labels, l => l._isActive);
 		Play.Click(Attack);
 		Assert.True(labels[0]._isActive);
-		Assert.Equal("36", labels[0].GetComponent<UILabel>().text);
+		Assert.Equal("34", labels[0].GetComponent<UILabel>().text);
 		Assert.Equal(Color.yellow.b, labels[0].GetComponent<UILabel>().color.b);
 		Assert.Equal(Color.white.b, labels[2].GetComponent<UILabel>().color.b);
-		Assert.Equal(36, GIS.GetBestDamage());
+		Assert.Equal(34, GIS.GetBestDamage());
 	}
 
 	[Fact]
@@ -168,6 +185,7 @@ public class GameResultsTests
 		AudioSource music = AudioManager.GetSharedInstance().GetAudioSource("BGM_Play");
 		Assert.True(bossCamera.activeInHierarchy);
 		Assert.Equal("Minotaur", Play.Text(Title + "/BossObject/Label (Boss_Title)"));
+		Assert.Equal("[f0ebdc]Limbo boss", Play.Text(Title + "/BossObject/Label (Boss_dungeon_Title)"));
 		Assert.False(Active(UI + "/PanelMain"));
 		Assert.Equal(0.3f, music.volume);
 		Play.Wait(2f);
@@ -217,12 +235,12 @@ public class GameResultsTests
 		Assert.True(Active(UI + "/PanelLabel/Sprite (StageClear)"));
 		WaitUntil(() => Active(Board + "/RightAnchor/Buttons/Button (Next)"), 20f);
 		Assert.True(Active(Board + "/TimeAttackScoreTitle"));
-		Assert.Equal("[f0ebdc]11", Score("BaseScore"));
+		Assert.Equal("[f0ebdc]2", Score("BaseScore"));
 		Assert.Equal("[f0ebdc]11", Score("MonsterScore"));
 		Assert.Equal("[f0ebdc]1,440", Score("StageScore"));
 		Assert.Equal("[eb3213]" + (GIS.GetDamagedCnt() * 5500).ToString("n0"), Score("TimeScore"));
-		Assert.Equal("[f7f5ef]" + Mathf.Max(0, 11 + 11 + 1440 - GIS.GetDamagedCnt() * 5500).ToString("n0"), Score("Score"));
-		Assert.Equal(Mathf.Max(0, 11 + 11 + 1440 - GIS.GetDamagedCnt() * 5500), GIS.GetTimeAttackKillScore());
+		Assert.Equal("[f7f5ef]" + Mathf.Max(0, 2 + 11 + 1440 - GIS.GetDamagedCnt() * 5500).ToString("n0"), Score("Score"));
+		Assert.Equal(Mathf.Max(0, 2 + 11 + 1440 - GIS.GetDamagedCnt() * 5500), GIS.GetTimeAttackKillScore());
 	}
 
 	[Fact]
@@ -259,19 +277,21 @@ public class GameResultsTests
 		Play.Wait(0.7f);
 		Assert.Equal(1f, go.alpha);
 		Assert.Equal(HeroX / 3000f, Play.Get<UISlider>(UI + "/PanelMain/CenterAnchor/Navigators").sliderValue, 2);
-		// A narrower screen: the whole next group is over half a screen away when it appears.
-		Screen.width = 800;
-		try
-		{
-			Play.Press(Pad, 260f, 160f);
-			WaitUntil(() => GIS.GetLastMonsterGroup() == 2, 3f);
-			Play.Release(Pad);
-			WaitUntil(() => Active(UI + "/PanelMain/CenterAnchor/MonsterNavigation(Clone)"), 1f);
-			UISprite[] arrows = Play.Find(UI + "/PanelMain/CenterAnchor").GetComponentsInChildren<UISprite>();
-			Assert.Equal(3, System.Array.FindAll(arrows, a => a.name == "MonsterNavigation(Clone)").Length);
-			Assert.All(System.Array.FindAll(arrows, a => a.name == "MonsterNavigation(Clone)"), a => Assert.Equal(440f, a.transform.localPosition.x));
-		}
-		finally { Screen.width = 1136; }
+		// The next group appears ahead; back off until the whole group is over half a screen away.
+		Play.Press(Pad, 260f, 160f);
+		WaitUntil(() => GIS.GetLastMonsterGroup() == 2, 3f);
+		Play.Release(Pad);
+		System.Func<UISprite[]> arrows = () => System.Array.FindAll(Play.Find(UI + "/PanelMain/CenterAnchor").GetComponentsInChildren<UISprite>(), a => a.name == "MonsterNavigation(Clone)");
+		Play.Wait(0.3f);
+		Assert.Equal(CharacterManager.GetSharedInstance().GetUnvisibleMonsterList().Count, arrows().Length);
+		Walk(0.7f, 60f);
+		Play.Wait(0.3f);
+		Assert.Equal(3, CharacterManager.GetSharedInstance().GetUnvisibleMonsterList().Count);
+		Assert.Equal(3, arrows().Length);
+		Assert.All(arrows(), a => Assert.Equal(440f, a.transform.localPosition.x));
+		Walk(1f);
+		Play.Wait(0.3f);
+		Assert.Empty(arrows());
 	}
 
 	[Fact]

@@ -58,6 +58,10 @@ public class GoodsAndMissionTests
 		Play.Click(Inapp + "/Item_2");
 		Play.Click(MenuTests.Popup + "/ButtonOk");
 		Engine.RunFrame();
+		// The spinner turned for the frame that the purchase waited.
+		Transform spinner = Play.Find(MenuTests.Menu).transform.FindChild("Progress");
+		Assert.False(spinner.gameObject.activeSelf);
+		Assert.Equal(150f / 60f, spinner.FindChild("Sprite (Progress)").localEulerAngles.z, 2);
 		Assert.Equal(ScriptManager.Instance.GetPopupTextScript(PopupManager.PopupType.FailPayment), Play.Text(MenuTests.Popup + "/LabelMessage"));
 		Assert.Equal(10, Saved(DefineType.UserRedSoul));
 		Play.Click(MenuTests.Popup + "/ButtonOk");

@@ -42,7 +42,7 @@ public class MenuTests
 		Assert.Equal(1, DefineManager.Instance().GetDefine(DefineType.FirstPlay));
 		Play.Load("3.SceneMenu");
 		Assert.False(Active(Menu + "/PanelInapp(Clone)"));
-		Assert.Equal(14, System.Array.FindAll(Play.Find(Menu).GetComponentsInChildren<MonoBehaviour>(true), m => m.GetType().Name.EndsWith("Manager")).Length);
+		Assert.Equal(15, System.Array.FindAll(Play.Find(Menu).GetComponentsInChildren<MonoBehaviour>(true), m => m.GetType().Name.EndsWith("Manager")).Length);
 	}
 
 	[Fact]
@@ -184,22 +184,29 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void SwipingPicksTheCentredModeAndTappingItChoosesItAndFadesThePanel()
+	public void SwipingPicksTheCentredModeAndTappingItChoosesItFadesThePanelAndPlaysTheModeRow()
 	{
-		Open();
+		Open((DefineType.PlayTutorial, 3));
 		const string Modes = "SwipeMenuManager/PanelModeSelect/ModeBtns/";
 		GameObject single = Play.Find(Modes + "Button (Single)");
 		UICamera.Press(single);
-		UICamera.Drag(single, new Vector2(-300f, 0f));
+		UICamera.Drag(single, new Vector2(300f, 0f));
 		UICamera.Release(single);
-		Play.Click(Modes + "Button (TimeAttack)");
+		Play.Click(Modes + "Button (Wave)");
 		Assert.Equal(Constants.GAME_TYPE.STAGEGAME, GameInformationStorage.GetSharedInstance().GetGameType());
 		Play.Wait(0.6f);
-		Assert.Equal(-500f, Play.Find(Modes.TrimEnd('/')).transform.localPosition.x);
-		Assert.StartsWith("Time Attack", Play.Text("SwipeMenuManager/PanelModeSelect/ModeExplanation/Label (ModeExplanation)"));
-		Play.Click(Modes + "Button (TimeAttack)");
-		Assert.Equal(Constants.GAME_TYPE.TIMEATTACK, GameInformationStorage.GetSharedInstance().GetGameType());
+		Assert.Equal(500f, Play.Find(Modes.TrimEnd('/')).transform.localPosition.x);
+		Assert.StartsWith("Wave", Play.Text("SwipeMenuManager/PanelModeSelect/ModeExplanation/Label (ModeExplanation)"));
+		Play.Click(Modes + "Button (Wave)");
+		Assert.Equal(Constants.GAME_TYPE.WAVEGAME, GameInformationStorage.GetSharedInstance().GetGameType());
 		Play.Wait(0.6f);
 		Assert.False(Active("SwipeMenuManager/PanelModeSelect"));
+
+		Play.Click(Right + "/Button (next)");
+		Play.Click(DungeonType + "/Button (easy)");
+		Play.Click(Right + "/Button (next)");
+		Play.WaitForScene("SceneGame");
+		var monsters = GameStageManager.GetSharedInstance().GetGameStageDataObject().listMonsters;
+		Assert.Equal("Imp Imp Imp Hellhound Hellhound Gargoyle Gargoyle Succubus Minotaur", string.Join(" ", monsters.ConvertAll(m => m.name)));
 	}
 }

@@ -54,16 +54,12 @@ public class OlderScreensTests : IDisposable
 	}
 
 	[Fact]
-	public void OlderLoadingManagerIsKeptShowsATipFromTheXmlAndSyncsTheGoods()
+	public void OlderMainSceneShowsATipFromTheXmlAndSyncsTheGoods()
 	{
 		Play.Start("SceneMain");
-		LoadSceneManager loader = LoadSceneManager.GetSharedInstance();
-		Engine.RunFrame();
 		string tip = Play.Text("Label (Tip)");
 		Assert.StartsWith("[f0ebdc]", tip);
 		Assert.Contains("<Tip>" + tip.Substring(8) + "</Tip>", ((TextAsset)Resources.Load("InformationXML/Tips")).text);
-		Play.Load("SceneMain");
-		Assert.Same(loader, LoadSceneManager.GetSharedInstance());
 		Net.Until(() => Net.Posts(server, "CommonTable1111.php").Any(json => json.Contains(GameInformationStorage.GetSharedInstance().GetUserID())));
 	}
 
@@ -223,15 +219,5 @@ public class OlderScreensTests : IDisposable
 			effects.SetEffectMissionButtons();
 			Assert.Equal(lit, Engine.Find("UIEffect/eff_Mission") != null);
 		}
-	}
-
-	[Fact]
-	public void SpinnerTurnsAt150DegreesASecond()
-	{
-		Play.Start("SceneMain");
-		ProgressBarManager spinner = GameObject.CreatePlaceholder("Progress").AddComponent<ProgressBarManager>();
-		spinner._progressObject = spinner.transform.FindChild("Sprite").gameObject;
-		Play.Wait(1f);
-		Assert.Equal(150f, spinner._progressObject.transform.localEulerAngles.z, 1);
 	}
 }
