@@ -280,7 +280,6 @@ public class GameInformationStorage : MonoBehaviour
 	}
 
 	public void SetPrevStageResult(Constants.PREVIOUS_STAGE_RESULT result)	{ _prevStageResult = result; }
-	public Constants.PREVIOUS_STAGE_RESULT GetPrevStageResult()			{ return _prevStageResult; }
 
 	/// <summary>
 	/// The scene that the loading screen goes on to.

@@ -217,8 +217,6 @@ public class TitleSceneManager : MonoBehaviour
 
     void ProcessNextSceneLoadButton(UnityEngine.GameObject go)
     {
-        AudioManager.GetSharedInstance().PlaySoundWithName("button");
-
         // Hiding the button blocks further taps from starting LoadNextScene again.
         _nextButton.gameObject.SetActive(false);
 

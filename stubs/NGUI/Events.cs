@@ -8,7 +8,6 @@ using UnityEngine;
 public class UICamera : MonoBehaviour
 {
 	public static Camera currentCamera;
-	public static GameObject hoveredObject;
 
 	static Camera Current()
 	{
@@ -34,7 +33,6 @@ public class UICamera : MonoBehaviour
 	{
 		if (!Receives(go)) return false;
 		Current();
-		hoveredObject = go;
 		go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 		return true;
 	}

@@ -57,7 +57,6 @@ public class UIButton : MonoBehaviour
 	public string hoverSprite = "";
 	public string pressedSprite = "";
 	public string disabledSprite = "";
-	public Color defaultColor = Color.white;
 
 	/// <summary>A disabled button gets no touches, as NGUI turns its collider off.</summary>
 	public bool isEnabled

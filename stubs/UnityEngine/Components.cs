@@ -13,19 +13,16 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop;
-		public bool mute;
 		public float volume = 1f;
 		public float pitch = 1f;
 		public float panLevel = 1f;
 		public float minDistance = 1f;
 		public bool isPlaying { get; private set; }
-		/// <summary>The clip of the last PlayOneShot.</summary>
-		public AudioClip lastOneShot { get; private set; }
 
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip audioClip) { lastOneShot = audioClip; }
+		public void PlayOneShot(AudioClip audioClip) { }
 	}
 
 	public static class AudioListener
@@ -65,7 +62,6 @@ namespace UnityEngine
 		}
 
 		public bool isPlaying { get { return playing != null; } }
-		public bool IsPlaying(string name) { return playing == name; }
 		public bool Play() { return playing != null; }
 		public bool Play(string name) { playing = name; return true; }
 		public void CrossFade(string name) { playing = name; }
@@ -77,8 +73,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 1f;
-		public float fieldOfView = 60f;
-		public bool orthographic;
 
 		/// <summary>The first enabled camera in the scene, preferring one named "Main Camera".</summary>
 		public static Camera main
@@ -109,16 +103,14 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Texture mainTexture;
 		public Material() { }
-		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; }
+		public Material(Material source) { color = source.color; }
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
 		public Material material;
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -130,8 +122,6 @@ namespace UnityEngine
 		public Color[] colors = new Color[0];
 		public int[] triangles = new int[0];
 		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
-		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 	}
 
 	public class MeshFilter : Component { public Mesh mesh; }

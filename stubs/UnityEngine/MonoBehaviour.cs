@@ -144,10 +144,6 @@ namespace UnityEngine
 			invocations.Add(new Engine.Invocation { method = methodName, at = Time.time + time, repeat = repeatRate });
 		}
 
-		public void CancelInvoke() { invocations.Clear(); }
-		public void CancelInvoke(string methodName) { invocations.RemoveAll(i => i.method == methodName); }
-		public bool IsInvoking(string methodName) { return invocations.Exists(i => i.method == methodName); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

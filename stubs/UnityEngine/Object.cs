@@ -34,7 +34,6 @@ namespace UnityEngine
 			if (obj == null) return;
 			Engine.ScheduleDestroy(obj, delay);
 		}
-		public static void DestroyImmediate(Object obj) { if (obj != null) Engine.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object obj)
 		{
@@ -104,7 +103,6 @@ namespace UnityEngine
 		public bool isPlaceholder;
 		public Transform transform { get; private set; }
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
@@ -271,7 +269,7 @@ namespace UnityEngine
 
 		internal GameObject CloneTree(Transform parent, Dictionary<object, object> map)
 		{
-			var clone = new GameObject(name, false) { isPlaceholder = isPlaceholder, activeSelfValue = activeSelfValue, tag = tag, layer = layer };
+			var clone = new GameObject(name, false) { isPlaceholder = isPlaceholder, activeSelfValue = activeSelfValue, tag = tag };
 			clone.awakened = false;
 			map[this] = clone;
 			map[transform] = clone.transform;

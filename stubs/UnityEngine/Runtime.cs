@@ -37,7 +37,6 @@ namespace UnityEngine
 	{
 		public static int targetFrameRate = 60;
 		public static string loadedLevelName { get; internal set; } = "";
-		public static string persistentDataPath { get { return AppContext.BaseDirectory; } }
 
 		/// <summary>The scene loads at the end of the frame, when the builder that the Player registers makes it.</summary>
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
@@ -98,14 +97,11 @@ namespace UnityEngine
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static void SetInt(string key, int value) { values[key] = value; }
-		public static void SetFloat(string key, float value) { values[key] = value; }
 		public static void SetString(string key, string value) { values[key] = value ?? ""; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
 
 		public static void Save()
@@ -141,7 +137,6 @@ namespace UnityEngine
 		public static event Action<string> Logged;
 
 		public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Write("Warning: " + message); }
 		public static void LogError(object message) { Write("Error: " + message); }
 
 		static void Write(string line)
@@ -184,7 +179,6 @@ namespace UnityEngine
 		public static void ReleaseTouch(int fingerId) { touches.RemoveAll(t => t.fingerId == fingerId); }
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKey(KeyCode key) { return down.Contains(key); }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }

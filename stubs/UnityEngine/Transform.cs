@@ -97,7 +97,6 @@ namespace UnityEngine
 
 		public void Rotate(Vector3 eulerAngles) { localRotation = localRotation * Quaternion.Euler(eulerAngles); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void Translate(Vector3 v) { localPosition += v; }
 
 		/// <summary>Finds a child by a path of names ("A/B"). On a placeholder a missing child is made as an empty placeholder.</summary>
 		public Transform Find(string path)
@@ -121,6 +120,5 @@ namespace UnityEngine
 
 		public Transform FindChild(string path) { return Find(path); }
 
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 	}
 }

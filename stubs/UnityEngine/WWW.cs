@@ -99,10 +99,8 @@ namespace UnityEngine
 		public byte[] bytes { get { return isDone ? _bytes : new byte[0]; } }
 		public string text { get { return isDone ? Encoding.UTF8.GetString(_bytes) : ""; } }
 		public int size { get { return bytes.Length; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 
 		/// <summary>Blocks until the request has finished, for the Player and tests that wait on the server.</summary>
-		public void Wait(int milliseconds = 10000) { task.Wait(milliseconds); }
 
 		public void Dispose() { }
 	}

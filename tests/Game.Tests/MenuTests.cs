@@ -85,13 +85,17 @@ public class MenuTests
 	[Fact]
 	public void OptionsSwitchMusicSoundAndLanguageAndReplayThePrologue()
 	{
-		Open();
+		Engine.Reset();
+		AudioManager.GetSharedInstance().SetBGMOn(true);		// before any track: nothing to resume
+		Open((DefineType.BGM, "off"));
+		Assert.False(AudioManager.GetSharedInstance().GetAudioSource("BGM_Menu").isPlaying);
 		Play.Click(Left + "/Button (option)");
+		Play.Click(Options + "/Button (BGM)");
+		Assert.Equal("on", DefineManager.Instance().GetDefine(DefineType.BGM));
+		Assert.True(AudioManager.GetSharedInstance().GetAudioSource("BGM_Menu").isPlaying);
 		Play.Click(Options + "/Button (BGM)");
 		Assert.Equal("off", DefineManager.Instance().GetDefine(DefineType.BGM));
 		Assert.False(AudioManager.GetSharedInstance().GetAudioSource("BGM_Menu").isPlaying);
-		Play.Click(Options + "/Button (BGM)");
-		Assert.True(AudioManager.GetSharedInstance().GetAudioSource("BGM_Menu").isPlaying);
 		Play.Click(Options + "/Button (SE)");
 		Assert.Equal("off", DefineManager.Instance().GetDefine(DefineType.SoundEffect));
 

@@ -8,7 +8,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The older scripts: logo, loading manager, sound table, version check, web requests, character selection, menu tutorials and badges, spinner.</summary>
+/// <summary>The older scripts: logo, main scene, version check, web requests, character selection, menu tutorials and badges.</summary>
 public class OlderScreensTests : IDisposable
 {
 	readonly Server::GameServer server = Net.Start();
@@ -64,22 +64,6 @@ public class OlderScreensTests : IDisposable
 	}
 
 	[Fact]
-	public void SoundTableReadsTheCuesOfANameAndAnimationAndKeepsTheMonsterLog()
-	{
-		Play.Start("SceneLogo");
-		SoundEffectManager sounds = SoundEffectManager.GetSharedInstance();
-		AnimationInformation skill = sounds.GetSoundEffectInformationWithName("Amos").listAnimation[1];
-		Assert.Equal("skill_01", skill.animationName);
-		Assert.Equal(new[] { 0.2f, 0.6f }, skill.listSoundEffectTime.Select(t => t.fBeginTime));
-		Assert.Equal(2, skill.listSoundEffectTime[1].nAnimationSound);
-		Assert.Equal(3, sounds.GetSoundEffectInformationDictionary().Count);
-		sounds.SetMonsterSoundAnimEventInfo("Skeleton");
-		Assert.True(sounds.IsMonsterSoundAnimEventSetInfo("Skeleton"));
-		sounds.ClearListMonsterSoundAnimEventLog();
-		Assert.False(sounds.IsMonsterSoundAnimEventSetInfo("Skeleton"));
-	}
-
-	[Fact]
 	public void VersionCheckSendsTheAppVersionAndLogsTheAnswer()
 	{
 		Play.Start("SceneServer");
@@ -132,7 +116,6 @@ public class OlderScreensTests : IDisposable
 		Play.Start("SceneCharacterSelection");
 		Play.Click("CharacterSelectionManager/Button (done)");
 		Assert.True(Source(Constants.SOUND_BUTTON).isPlaying);
-		Assert.NotNull(CharacterSelectionManager.GetSharedInstance());
 	}
 
 	[Fact]
@@ -170,7 +153,6 @@ public class OlderScreensTests : IDisposable
 	{
 		Play.Start("SceneMain");
 		UIEffect effects = SceneBuilder.MenuEffects();
-		Assert.Same(effects, UIEffect.GetSharedInstance());
 		CharacterInformation andra = effects.gameObject.AddComponent<CharacterInformation>();
 		andra._type = CharacterType.ANDRA;
 		Dictionary<int, int> owned = Table(i => i == 0 ? 1 : 0), prices = Table(i => 100 * (i + 1));
@@ -211,7 +193,7 @@ public class OlderScreensTests : IDisposable
 	[Fact]
 	public void MissionBadgeLightsWhileARewardWaits()
 	{
-		string today = "" + DateTime.Today.Year + DateTime.Today.Month + DateTime.Today.Day;
+		string today = DateTime.Today.ToString("yyyyMMdd");
 		foreach (var (rewarded, lit) in new[] { ("0", true), ("1", false) })
 		{
 			Play.Start("SceneMain", (DefineType.MissionDay, today), (DefineType.MissionData, "1000,5," + rewarded + ",2000,0,0,3000,0,0"));

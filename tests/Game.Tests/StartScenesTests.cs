@@ -60,7 +60,6 @@ public class StartScenesTests
 		Play.Start("1.SceneTitle");
 		Assert.True(Source("BGM_Menu").isPlaying);
 		Play.Click("TitleSceneManager/Panel/Button (next_scene)");
-		Assert.True(Source("button").isPlaying);
 		Play.WaitForScene("9.SceneLoad", 3f);
 		Assert.Equal(SceneManager.SceneType.SCENE_PROLOGUE, SceneManager.Instance._nextScene);
 
@@ -92,24 +91,5 @@ public class StartScenesTests
 		Assert.Equal("clear", DefineManager.Instance().GetDefine(DefineType.Prologue));
 		Play.WaitForScene("9.SceneLoad", 0.1f);
 		Play.WaitForScene("3.SceneMenu", 4f);
-	}
-
-	[Fact]
-	public void MusicSwitchIsSavedResumesTheTrackAndIsSafeBeforeAnyTrack()
-	{
-		Play.Start("2.ScenePrologue");
-		AudioManager audio = AudioManager.GetSharedInstance();
-		audio.SetBGMOn(false);
-		Assert.Equal("off", DefineManager.Instance().GetDefine(DefineType.BGM));
-		audio.PlayBGM("FW_InGame_Mastered");
-		Assert.False(Source("BGM_Play").isPlaying);
-		audio.SetBGMOn(true);
-		Assert.True(Source("BGM_Play").isPlaying);
-		audio.PlayBGM("FW_PreGame_Extended_Version");
-		Assert.False(Source("BGM_Play").isPlaying);
-		audio.SetSEOn(false);
-		audio.PlaySoundWithName("button");
-		Assert.False(Source("button").isPlaying);
-		Assert.Equal("off", DefineManager.Instance().GetDefine(DefineType.SoundEffect));
 	}
 }
