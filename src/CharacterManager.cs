@@ -26,6 +26,7 @@ public class CharacterManager : MonoBehaviour
 	GameObject[] _angels = new GameObject[2];
 	int _current;
 	GameObject _lastKilledMonster;
+	Transform _camera;
 	List<GameObject> _unvisibleMonsters = new List<GameObject>();
 
 	void Awake()
@@ -56,6 +57,11 @@ public class CharacterManager : MonoBehaviour
 		_players[1 - _current].gameObject.SetActive(false);
 	}
 
+	void Start()
+	{
+		_camera = Camera.main.transform;
+	}
+
 	List<GameStageDataObject.MonsterData> Monsters()
 	{
 		return GameStageManager.GetSharedInstance().GetGameStageDataObject().listMonsters;
@@ -68,8 +74,7 @@ public class CharacterManager : MonoBehaviour
 	void Update()
 	{
 		PlayerObject player = GetPlayerObject();
-		Transform camera = Camera.main.transform;
-		camera.position = new Vector3(player.transform.position.x, camera.position.y, camera.position.z);
+		_camera.position = new Vector3(player.transform.position.x, _camera.position.y, _camera.position.z);
 		GameStageDataObject.MonsterData closest = GetNearestMonster(player.transform.localPosition.x, kReach);
 		player.closestMonster = closest == null ? null : closest.gameObject;
 

@@ -107,7 +107,7 @@ namespace UnityEngine
 		public static void Save()
 		{
 			if (string.IsNullOrEmpty(FilePath)) return;
-			var lines = values.Select(p => (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" + Escape(p.Key) + "\t" + Escape(Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
+			var lines = values.Select(p => (p.Value is int ? "i" : "s") + "\t" + Escape(p.Key) + "\t" + Escape(Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
 			File.WriteAllLines(FilePath, lines);
 		}
 
@@ -122,7 +122,6 @@ namespace UnityEngine
 				if (f.Length != 3) continue;
 				string key = Unescape(f[1]), v = Unescape(f[2]);
 				if (f[0] == "i") values[key] = int.Parse(v, CultureInfo.InvariantCulture);
-				else if (f[0] == "f") values[key] = float.Parse(v, CultureInfo.InvariantCulture);
 				else values[key] = v;
 			}
 		}
