@@ -93,6 +93,8 @@ public class AudioManager : MonoBehaviour
             Add2DAudioClip("Sounds/SE/MonsterRegen_M", SEType.SE_MonsterRegen_M.ToString());
             Add2DAudioClip("Sounds/SE/MonsterRegen_L", SEType.SE_MonsterRegen_L.ToString());
             Add2DAudioClip("Sounds/GameEffect/Attack_Imp", SEType.SE_Imp_Normal_01.ToString());
+            Add2DAudioClip("Sounds/GameEffect/imp_Death_01", SEType.SE_Imp_Death_01.ToString());
+            Add2DAudioClip("Sounds/GameEffect/imp_Death_02", SEType.SE_Imp_Death_02.ToString());
             Add2DAudioClip("Sounds/GameEffect/imp_Hit", SEType.SE_Imp_Damage_01.ToString());
         }
 

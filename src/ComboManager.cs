@@ -29,14 +29,14 @@ public class ComboManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Count and DamageBonus are shown as given, not accumulated. A hidden counter restarts its
-    /// life timer only when it is shown again.
+    /// Count and DamageBonus are shown as given, not accumulated. Every hit restarts the life
+    /// timer.
     /// </summary>
     public void IncreaseComboCount(int Count,int DamageBonus,string SpriteNamae)
     {
+        _lifeTimer = 10f;
         if(!gameObject.activeInHierarchy)
         {
-            _lifeTimer = 10f;
             _isActive = true;
             gameObject.SetActive(true);
         }
@@ -67,8 +67,7 @@ public class ComboManager : MonoBehaviour
         _comboCountLabel.GetComponent<Animation>().animation.Stop();
         _comboCountLabel.GetComponent<Animation>().animation.Play("ComboText_Num");
 
-        // Restarts the 10-second hide countdown on every hit. The Update timer, by contrast, is
-        // not reset while the counter stays visible.
+        // Restarts the 10-second hide countdown on every hit, as the Update timer above.
         StopCoroutine("EndScaleComboText");
         StartCoroutine("EndScaleComboText");        
     }
@@ -103,8 +102,7 @@ public class ComboManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A second hide path: this fires 10 seconds after the counter was first shown, even if hits
-    /// keep arriving.
+    /// A second hide path: this fires 10 seconds after the last hit.
     /// </summary>
     private void Update()
     {

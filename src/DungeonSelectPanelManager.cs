@@ -240,6 +240,8 @@ public class DungeonSelectPanelManager : MonoBehaviour
 		// With progress already in the last act there is no page after it.
 		if (this._currentDungeonStage == (int)DungeonStage.HELL_SWORDTREE)
 			this._nextButton.gameObject.SetActive(false);
+		else
+			this._nextButton.gameObject.SetActive(true);
 
 		this.SetDungeon();
 

@@ -31,9 +31,8 @@ public class FireballManager : MonoBehaviour {
 		fireBall.fFireballHitRange = attackRadius;
 		
 		Vector3 dir = targetVecPos - startVecPos;
-		// Normalize to a unit vector; if the shooter and target share x and z, magnitude is 0 and
-		// the direction becomes NaN.
-		dir = dir/dir.magnitude;
+		// Normalize to a unit vector; if the shooter and target share x and z, it stays zero.
+		dir = dir.normalized;
 
 		fireBall.speed = (dir / 30.0f) * speed; 			// Vector3 speed
 		fireBall.nDamage = damage;

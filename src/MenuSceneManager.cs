@@ -291,9 +291,7 @@ public class MenuSceneManager : MonoBehaviour {
 		_skillButton.transform.FindChild("Label").GetComponent<UILabel>().text = ScriptManager.Instance.GetLabel(18);
 		_skinButton.transform.FindChild("Label").GetComponent<UILabel>().text = ScriptManager.Instance.GetLabel(11);
 		_missionButton.transform.FindChild("Label").GetComponent<UILabel>().text = ScriptManager.Instance.GetLabel(12);
-		// _currentMenuType is ItemShop at this point, so this always sets label 179;
-		// ButtonLightOff and ReloadLangue use label 144 for the same case.
-		_openDungeonButton.transform.FindChild("Label").GetComponent<UILabel>().text = (_currentMenuType == MenuType.Dungeon_Selecte ? ScriptManager.Instance.GetLabel(145) : ScriptManager.Instance.GetLabel(179));
+		_openDungeonButton.transform.FindChild("Label").GetComponent<UILabel>().text = (_currentMenuType == MenuType.Dungeon_Selecte ? ScriptManager.Instance.GetLabel(145) : ScriptManager.Instance.GetLabel(144));
 
 		// Replaces the scene lightmaps with exactly one entry holding the menu background far
 		// lightmap; Resize to 1 drops any others.
@@ -314,7 +312,8 @@ public class MenuSceneManager : MonoBehaviour {
 	/// <summary>
 	/// Switches the visible menu. Choosing a new type closes the item shop, skill and skin panels
 	/// and resets the hero's equipment display through ButtonLightOff, then opens the chosen panel.
-	/// Choosing the type already open instead falls back to the dungeon step last visited.
+	/// Choosing the type already open instead falls back to the dungeon step last visited, unless
+	/// it is that step.
 	/// </summary>
 	private void OpenMenu(MenuType type) {
 		if (_currentMenuType != type) {
@@ -386,7 +385,7 @@ public class MenuSceneManager : MonoBehaviour {
 				default:
 					break;
 			}
-		} else {
+		} else if (type != _currentDungeonType) {
 			ButtonLightOff();
 			
 			if (_currentDungeonType == MenuType.Dungeon_Type) {

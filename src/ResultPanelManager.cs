@@ -195,10 +195,8 @@ public class ResultPanelManager : MonoBehaviour {
 			// Turns elapsed seconds into a TimeSpan by adding them to the start time and
 			// subtracting it again. For example, 81.5 gives 1 min 21 s 500 ms.
 			playTime = GameStageManager.GetSharedInstance().GetGameStartTime().AddSeconds(count)- GameStageManager.GetSharedInstance().GetGameStartTime();
-			// Keeps only the first two digits of the milliseconds: 500 shows as "50", and 0 is
-			// padded to "00".
-			millSeconds = playTime.Milliseconds.ToString().Length > 2 ? playTime.Milliseconds.ToString().Remove(2): playTime.Milliseconds.ToString();
-			millSeconds = "0" == millSeconds ? "00" : millSeconds;
+			// Shows the hundredths of a second in two digits: 500 ms shows as "50", 50 ms as "05".
+			millSeconds = (playTime.Milliseconds / 10).ToString("00");
 			// Pads seconds to two digits, so 65 s reads 1:05.
 			colon = playTime.Seconds.ToString().Length == 1 ? ":0": ":";
 			count += deltaTimePerFrame;
@@ -210,8 +208,7 @@ public class ResultPanelManager : MonoBehaviour {
 		AudioManager.GetSharedInstance().StopSoundWithName("Increase_Number");
 		playTime = GameStageManager.GetSharedInstance().GetGameStartTime().AddSeconds(time) - GameStageManager.GetSharedInstance().GetGameStartTime();
 		colon = playTime.Seconds.ToString().Length == 1 ? ":0": ":";
-		millSeconds = playTime.Milliseconds.ToString().Length > 2 ? playTime.Milliseconds.ToString().Remove(2): playTime.Milliseconds.ToString();
-		millSeconds = "0" == millSeconds ? "00" : millSeconds;
+		millSeconds = (playTime.Milliseconds / 10).ToString("00");
 		timeLabel.text =  
 				fontColor + playTime.Minutes + colon + playTime.Seconds + ":" + millSeconds;
 

@@ -132,9 +132,9 @@ public class SoundEffectManager : MonoBehaviour {
 				foreach( XmlNode time in timeList ) 
 				{
 					TimeInformation timeInformation = new TimeInformation();
-					// BeginTime and AnimationSound are required; float.Parse follows the current
-					// culture, so a decimal comma locale reads "0.5" differently.
-					timeInformation.fBeginTime = float.Parse(time.Attributes["BeginTime"].Value);
+					// BeginTime and AnimationSound are required; BeginTime is read with a decimal
+					// point whatever the device's locale.
+					timeInformation.fBeginTime = float.Parse(time.Attributes["BeginTime"].Value, System.Globalization.CultureInfo.InvariantCulture);
 					timeInformation.nAnimationSound = int.Parse(time.Attributes["AnimationSound"].Value);
 					animationInformation.listSoundEffectTime.Add(timeInformation);
 				}

@@ -235,6 +235,8 @@ public class TutorialManager : MonoBehaviour
                 pointSpriteList[5].spriteName = "Ui_PlayerHp02";
             }
 
+            // Restores the shown skill's icon to its saved depth, as the base pages do their pointer.
+            skillIconSpriteList[tutorialTargetSkillIndexList[currentTutorialIndex]].depth = skillIconSpriteDepthList[tutorialTargetSkillIndexList[currentTutorialIndex]];
             labelInfo.text = "[f0ebdc]" + ScriptManager.Instance.GetLabel(180 + tutorialTargetSkillIndexList[currentTutorialIndex]);
         }
         else

@@ -546,13 +546,14 @@ public class UIEffect : MonoBehaviour {
 
 	/// <summary>
 	/// Rescans from the viewed index upward so the target reflects the current balance. The
-	/// branches use different upper bounds (3 and 6).
+	/// branches use different upper bounds (3 and 6) and the fields SetEffectSkillButtons writes
+	/// for the same hero.
 	/// </summary>
 	public void CheckUserConfirmSkillEffect(int currentSkillIndex, List<int> listPriceSkills)
 	{
 		switch(_characterInfo._type)
 		{
-		case CharacterType.ANDRA:
+		case CharacterType.AMOS:
 			for(int i = currentSkillIndex; i < 3; ++i)
 			{
 				if(_gis.GetBlackSoul() > listPriceSkills[i] && _skillDict[i] != 10)
@@ -573,7 +574,7 @@ public class UIEffect : MonoBehaviour {
 				eff_NextItem.gameObject.SetActive(true);
 			}
 			break;
-		case CharacterType.AMOS:
+		case CharacterType.ANDRA:
 			for(int i = currentSkillIndex; i < 6; ++i)
 			{
 				if(_gis.GetBlackSoul() > listPriceSkills[i] && _skillDict[i] != 10)

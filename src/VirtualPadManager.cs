@@ -133,10 +133,9 @@ public class VirtualPadManager : MonoBehaviour {
 		
 		DIRECTION returnDirection = DIRECTION.DIRECTION_RIGHT;
 		
-		// Offsets are taken from the rect's origin, which is the collider's screen centre minus
-		// half the pad's scale.
-		float diffX = currentPosition.x - vRect.x;
-		float diffY = currentPosition.y - vRect.y;
+		// Offsets are taken from the rect's centre, which is the collider's screen centre.
+		float diffX = currentPosition.x - (vRect.x + vRect.width / 2f);
+		float diffY = currentPosition.y - (vRect.y + vRect.height / 2f);
 		float angle;
 		Vector2 distance;
 		

@@ -125,9 +125,8 @@ public static class SceneBuilder
 		Transform anchor = ui.transform.FindChild("Camera/Anchor");
 		anchor.parent.gameObject.AddComponent<Camera>();
 		anchor.parent.gameObject.AddComponent<UICamera>();
-		// The UI camera's view is centred on it. The pad reads a touch from its rect's corner, its
-		// centre less half its scale of 1, so it stands at 160 160 on the screen.
-		anchor.FindChild("PanelMain/LeftAnchor/Button Move").localPosition = new Vector3(160.5f - Screen.width * 0.5f, 160.5f - Screen.height * 0.5f, 0f);
+		// The UI camera's view is centred on it; the pad's centre stands at 160 160 on the screen.
+		anchor.FindChild("PanelMain/LeftAnchor/Button Move").localPosition = new Vector3(160f - Screen.width * 0.5f, 160f - Screen.height * 0.5f, 0f);
 		ui.panelLabel = Get<UIPanel>(anchor, "PanelLabel");
 		ui.panelModeResult = Get<UIPanel>(anchor, "PanelModeResult");
 		ui.buttonModeNext = Get<UIImageButton>(anchor, "PanelModeResult/RightAnchor/Buttons/Button (Next)");

@@ -115,6 +115,12 @@ public class GameResultsTests
 		Assert.NotEqual(0, GIS.GetDamagedCnt());
 		Assert.False(Active(Combo));
 		Assert.Equal(17, Hero.GetAttack());
+
+		StartFirstStage();
+		for (int i = 0; i < 3; i++) { GameUIManager.GetSharedInstance().ShowHitCombo(); Play.Wait(6f); }
+		Assert.True(Active(Combo));
+		Play.Wait(4.1f);
+		Assert.False(Active(Combo));
 	}
 
 	[Fact]
@@ -159,6 +165,7 @@ public class GameResultsTests
 		Play.Click(Tutorial + "/Button (Close)");
 		Assert.Equal(1, DefineManager.Instance().GetDefine(DefineType.PlayTutorial));
 		Assert.Equal("Ch01_Skill02", Play.Get<UISprite>(Tutorial + "/Sprite (InfoImage)").spriteName);
+		Assert.Equal(0, Play.Get<UISprite>(Tutorial + "/SkillIcon1").depth);
 		Assert.False(Active(Title));
 		Play.Click(Tutorial + "/Button (Close)");
 		Assert.Equal("clear", PlayerPrefs.GetString("tutorialSkill_1"));

@@ -210,6 +210,8 @@ public class MenuTests
 		Play.Click(DungeonType + "/Button (easy)");
 		Play.Click(Right + "/Button (next)");
 		Play.WaitForScene("SceneGame");
+		Play.Wait(0.1f);
+		Assert.False(AudioManager.GetSharedInstance().GetAudioSource("BGM_Menu").isPlaying);
 		var monsters = GameStageManager.GetSharedInstance().GetGameStageDataObject().listMonsters;
 		Assert.Equal("Imp Imp Imp Hellhound Hellhound Gargoyle Gargoyle Succubus Minotaur", string.Join(" ", monsters.ConvertAll(m => m.name)));
 	}

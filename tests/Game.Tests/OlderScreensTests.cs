@@ -31,6 +31,15 @@ public class OlderScreensTests : IDisposable
 		Play.Wait(0.5f);
 		Assert.InRange(logo.alpha, 0.4f, 0.6f);
 		Play.WaitForScene("SceneMain", 0.7f);
+
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			Play.Start("SceneLogo");
+			Assert.Equal(0.1f, SoundEffectManager.GetSharedInstance().GetSoundEffectInformationWithName("Amos").listAnimation[0].listSoundEffectTime[0].fBeginTime);
+		}
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]
@@ -153,10 +162,10 @@ public class OlderScreensTests : IDisposable
 	{
 		Play.Start("SceneMain");
 		UIEffect effects = SceneBuilder.MenuEffects();
-		CharacterInformation andra = effects.gameObject.AddComponent<CharacterInformation>();
-		andra._type = CharacterType.ANDRA;
+		CharacterInformation amos = effects.gameObject.AddComponent<CharacterInformation>();
+		amos._type = CharacterType.AMOS;
 		Dictionary<int, int> owned = Table(i => i == 0 ? 1 : 0), prices = Table(i => 100 * (i + 1));
-		effects.PushDataToUIEffect(andra, GameInformationStorage.GetSharedInstance(), owned, owned, owned, owned, Table(i => 0), prices, prices, Table(i => 50));
+		effects.PushDataToUIEffect(amos, GameInformationStorage.GetSharedInstance(), owned, owned, owned, owned, Table(i => 0), prices, prices, Table(i => 50));
 		List<int> skillPrices = new List<int> { 100, 200, 300, 400, 500, 600 };
 		effects.SetEffectSettingBtn(skillPrices);
 		string[] tabs = { "eff_EquipTab", "eff_AngelTab", "eff_SkillTab", "eff_PotionTab", "eff_Setting" };
