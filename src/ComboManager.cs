@@ -67,7 +67,7 @@ public class ComboManager : MonoBehaviour
         _comboCountLabel.GetComponent<Animation>().animation.Stop();
         _comboCountLabel.GetComponent<Animation>().animation.Play("ComboText_Num");
 
-        // Restarts the 10-second hide countdown on every hit, as the Update timer above.
+        // Restarts the 10-second hide countdown on every hit, as the Update timer does.
         StopCoroutine("EndScaleComboText");
         StartCoroutine("EndScaleComboText");        
     }

@@ -120,22 +120,17 @@ public class VirtualPadManager : MonoBehaviour {
 	DirectionAndAngle GetDirectionAndAngleOfInput(Vector3 currentPosition)
 	{
 		
-		float xDistXHalf = _moveVirtualPad.transform.localScale.x / 2.0f;
-		float yDistYHalf = _moveVirtualPad.transform.localScale.y / 2.0f;
 		BoxCollider vpCol = _moveVirtualPad.GetComponent<BoxCollider>();
 		Vector3 colVec3 = _moveVirtualPad.transform.TransformPoint(vpCol.center);
 		colVec3 = UICamera.currentCamera.WorldToScreenPoint(colVec3);
 		float colCenterX = colVec3.x;
 		float colCenterY = colVec3.y;
 		
-		Rect vRect = new Rect(colCenterX - xDistXHalf, colCenterY - yDistYHalf,
-			_moveVirtualPad.transform.localScale.x, _moveVirtualPad.transform.localScale.y);
-		
 		DIRECTION returnDirection = DIRECTION.DIRECTION_RIGHT;
 		
-		// Offsets are taken from the rect's centre, which is the collider's screen centre.
-		float diffX = currentPosition.x - (vRect.x + vRect.width / 2f);
-		float diffY = currentPosition.y - (vRect.y + vRect.height / 2f);
+		// Offsets are taken from the collider's screen centre.
+		float diffX = currentPosition.x - colCenterX;
+		float diffY = currentPosition.y - colCenterY;
 		float angle;
 		Vector2 distance;
 		
