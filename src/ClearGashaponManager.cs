@@ -269,30 +269,30 @@ public class ClearGashaponManager : MonoBehaviour
     {
         for (int i = 0; i < 6; ++i)
         {
-            ((Transform)listButtonBuy[i].transform.FindChild("Label (Amount)")).GetComponent<UILabel>().text = "[f0ebdc]" + "x" + GameInformationStorage.GetSharedInstance().GetRedSoulInAppGoodsInfo(i).nEventReward.ToString();
-            ((Transform)listButtonBuy[i].transform.FindChild("Label (Price)")).GetComponent<UILabel>().text = GameInformationStorage.GetSharedInstance().GetRedSoulInAppGoodsInfo(i).nEventPrice.ToString() + " " + listKoreanMessage[15];
+            listButtonBuy[i].transform.FindChild("Label (Amount)").GetComponent<UILabel>().text = "[f0ebdc]" + "x" + GameInformationStorage.GetSharedInstance().GetRedSoulInAppGoodsInfo(i).nEventReward.ToString();
+            listButtonBuy[i].transform.FindChild("Label (Price)").GetComponent<UILabel>().text = GameInformationStorage.GetSharedInstance().GetRedSoulInAppGoodsInfo(i).nEventPrice.ToString() + " " + listKoreanMessage[15];
 
             if (GIS.GetRedSoulInAppGoodsInfo(i).nEventType == 0)
             {
-                ((Transform)listButtonBuy[i].transform.FindChild("Sprite (Btn_Tab02)")).GetComponent<UISprite>().spriteName = "Btn_Tab02";
-                ((Transform)listButtonBuy[i].transform.FindChild("BonusEventUI")).gameObject.SetActive(false);
-                ((Transform)listButtonBuy[i].transform.FindChild("DiscountEventUI")).gameObject.SetActive(false);
+                listButtonBuy[i].transform.FindChild("Sprite (Btn_Tab02)").GetComponent<UISprite>().spriteName = "Btn_Tab02";
+                listButtonBuy[i].transform.FindChild("BonusEventUI").gameObject.SetActive(false);
+                listButtonBuy[i].transform.FindChild("DiscountEventUI").gameObject.SetActive(false);
             }
             else if (GIS.GetRedSoulInAppGoodsInfo(i).nEventType == 1)
             {
-                ((Transform)listButtonBuy[i].transform.FindChild("Sprite (Btn_Tab02)")).GetComponent<UISprite>().spriteName = "Btn_TabSale01";
-                ((Transform)listButtonBuy[i].transform.FindChild("BonusEventUI")).gameObject.SetActive(false);
-                ((Transform)listButtonBuy[i].transform.FindChild("DiscountEventUI/Label")).GetComponent<UILabel>().text = GIS.GetRedSoulInAppGoodsInfo(i).nEventRate.ToString() + "% OFF";
-                ((Transform)listButtonBuy[i].transform.FindChild("DiscountEventUI/Sprite (Ui_Sale)")).GetComponent<UISprite>().spriteName = "Ui_Sale" + GIS.GetRedSoulInAppGoodsInfo(i).nOriginIndex;
-                ((Transform)listButtonBuy[i].transform.FindChild("DiscountEventUI/Sprite (Ui_Sale)")).GetComponent<UISprite>().MakePixelPerfect();
-                ((Transform)listButtonBuy[i].transform.FindChild("DiscountEventUI")).gameObject.SetActive(true);
+                listButtonBuy[i].transform.FindChild("Sprite (Btn_Tab02)").GetComponent<UISprite>().spriteName = "Btn_TabSale01";
+                listButtonBuy[i].transform.FindChild("BonusEventUI").gameObject.SetActive(false);
+                listButtonBuy[i].transform.FindChild("DiscountEventUI/Label").GetComponent<UILabel>().text = GIS.GetRedSoulInAppGoodsInfo(i).nEventRate.ToString() + "% OFF";
+                listButtonBuy[i].transform.FindChild("DiscountEventUI/Sprite (Ui_Sale)").GetComponent<UISprite>().spriteName = "Ui_Sale" + GIS.GetRedSoulInAppGoodsInfo(i).nOriginIndex;
+                listButtonBuy[i].transform.FindChild("DiscountEventUI/Sprite (Ui_Sale)").GetComponent<UISprite>().MakePixelPerfect();
+                listButtonBuy[i].transform.FindChild("DiscountEventUI").gameObject.SetActive(true);
             }
             else if (GIS.GetRedSoulInAppGoodsInfo(i).nEventType == 2)
             {
-                ((Transform)listButtonBuy[i].transform.FindChild("Sprite (Btn_Tab02)")).GetComponent<UISprite>().spriteName = "Btn_Tab02";
-                ((Transform)listButtonBuy[i].transform.FindChild("BonusEventUI/Label")).GetComponent<UILabel>().text = "[f0ebdc]+" + GIS.GetRedSoulInAppGoodsInfo(i).nEventRate.ToString() + "%";
-                ((Transform)listButtonBuy[i].transform.FindChild("BonusEventUI")).gameObject.SetActive(true);
-                ((Transform)listButtonBuy[i].transform.FindChild("DiscountEventUI")).gameObject.SetActive(false);
+                listButtonBuy[i].transform.FindChild("Sprite (Btn_Tab02)").GetComponent<UISprite>().spriteName = "Btn_Tab02";
+                listButtonBuy[i].transform.FindChild("BonusEventUI/Label").GetComponent<UILabel>().text = "[f0ebdc]+" + GIS.GetRedSoulInAppGoodsInfo(i).nEventRate.ToString() + "%";
+                listButtonBuy[i].transform.FindChild("BonusEventUI").gameObject.SetActive(true);
+                listButtonBuy[i].transform.FindChild("DiscountEventUI").gameObject.SetActive(false);
             }
         }
     }
@@ -368,7 +368,7 @@ public class ClearGashaponManager : MonoBehaviour
     void ProcessButtonBuy(GameObject sender)
     {
         AudioManager.GetSharedInstance().PlaySoundWithName("button");
-        buyItemIndex = int.Parse(((UnityEngine.Object)sender).name.Replace("ButtonBuy", string.Empty));
+        buyItemIndex = int.Parse(sender.name.Replace("ButtonBuy", string.Empty));
         buyAmount = GIS.GetRedSoulInAppGoodsInfo(buyItemIndex).nEventReward;
         popupInAppConfirm.transform.FindChild("Label").GetComponent<UILabel>().text = "[f0ebdc]" + listKoreanMessage[10] + " " + listButtonBuy[buyItemIndex].transform.FindChild("Label (Price)").GetComponent<UILabel>().text
             + "\n" + listKoreanMessage[3] + buyAmount + listKoreanMessage[8] + listKoreanMessage[11];

@@ -159,7 +159,7 @@ public class PopupManager : MonoBehaviour
         // afterwards.
         PopupSize(2);
 		
-		string popupTextScript = (string)ScriptManager.Instance.GetPopupTextScript (mPopupType);
+		string popupTextScript = ScriptManager.Instance.GetPopupTextScript (mPopupType);
 
         switch (mPopupType)
         {          

@@ -152,7 +152,7 @@ public class StageClearSceneManager : MonoBehaviour
 			// Random.Range with int arguments excludes the upper bound, so this yields 25 to 29.
 			_currentRewardAmont = Random.Range(25, 30);
 			// The product is truncated toward zero, e.g. 27 * 0.7 * 23 = 434.7 becomes 434.
-			_currentRewardAmont = (int)((float)(_currentRewardAmont * part * stageCountLevel));
+			_currentRewardAmont = (int)(_currentRewardAmont * part * stageCountLevel);
 			
 			this._rewardTypeSprite.spriteName = "Icon_Gold";
 			// The base reward is granted here at once, so the roulette later adds only the extra
@@ -164,7 +164,7 @@ public class StageClearSceneManager : MonoBehaviour
 		{
 			_currentRewardType = RewardType.BLACKSOUL;
 			_currentRewardAmont = Random.Range(10, 13);
-			_currentRewardAmont = (int)((float)(_currentRewardAmont * part * stageCountLevel));
+			_currentRewardAmont = (int)(_currentRewardAmont * part * stageCountLevel);
 			this._rewardTypeSprite.spriteName = "Icon_BlackSoul";
 			
 			GameInformationStorage.GetSharedInstance().AddBlackSoul(_currentRewardAmont);
@@ -176,7 +176,7 @@ public class StageClearSceneManager : MonoBehaviour
 			{
 				_currentRewardType = RewardType.HUGE_GOLD;
 				_currentRewardAmont = Random.Range(60, 70);
-				_currentRewardAmont = (int)((float)(_currentRewardAmont * part * stageCountLevel));
+				_currentRewardAmont = (int)(_currentRewardAmont * part * stageCountLevel);
 				this._rewardTypeSprite.spriteName = "Icon_Gold";
 				
 				GameInformationStorage.GetSharedInstance().AddGold(_currentRewardAmont);
@@ -188,7 +188,7 @@ public class StageClearSceneManager : MonoBehaviour
 				// Yields 1 to 9; with a 0.7 multiplier on level 1, a roll of 1 truncates to a
 				// reward of 0.
 				_currentRewardAmont = Random.Range(1, 10);
-				_currentRewardAmont = (int)((float)(_currentRewardAmont * part * stageCountLevel));
+				_currentRewardAmont = (int)(_currentRewardAmont * part * stageCountLevel);
 				this._rewardTypeSprite.spriteName = "Icon_RedSoul";
 				
 				GameInformationStorage.GetSharedInstance().AddRedSoul(_currentRewardAmont);
