@@ -29,8 +29,7 @@ public class GameShopPanelManager : MonoBehaviour
 		
 		for (int i = 0; i < 6; ++i)
 		{
-			string Index = "ButtonBuy"+i;
-			_buyButtonList.Add(transform.FindChild(Index).GetComponent<UIButton>());
+			_buyButtonList.Add(transform.FindChild("ButtonBuy" + i).GetComponent<UIButton>());
 		}
 		
 		for (int j = 0; j < _buyButtonList.Count; ++j)

@@ -1015,8 +1015,7 @@ public class GameUIManager : MonoBehaviour
         GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(path));
         go.transform.parent = panelLabel.transform;
         go.transform.localScale = Vector3.one;
-        MonsterHP hp = go.GetComponent<MonsterHP>();
-        return(hp);
+        return go.GetComponent<MonsterHP>();
     }
     #endregion
     #region Combo

@@ -43,12 +43,10 @@ public class LoadSceneManager : MonoBehaviour {
 	void LoadTips()
 	{
 		// Load Tip
-		string beginFile = "InformationXML/Tips";
-		TextAsset textAsset = (TextAsset)Resources.Load( beginFile );
+		TextAsset textAsset = (TextAsset)Resources.Load( "InformationXML/Tips" );
 		XmlDocument dropDoc = new XmlDocument();
 		dropDoc.LoadXml(textAsset.text);
-		string tagName = "Tips";
-		XmlNodeList xmlTips = dropDoc.GetElementsByTagName(tagName);
+		XmlNodeList xmlTips = dropDoc.GetElementsByTagName("Tips");
 		
 		List<string> tipList = new List<string>();
 		// Every child of every Tips element becomes one tip; if there are none, the index below

@@ -116,26 +116,22 @@ public class MenuSceneManager : MonoBehaviour {
 		// FindChild returns null for a missing child, so a missing "AmosW01".."AmosW10" object
 		// throws here in Awake. Names are two digit padded, e.g. i = 0 gives "AmosW01".
 		for (int i = 0; i < 10; i++) {
-			string o						= "AmosW" + string.Format("{0:00}", i + 1);
-			_amosWeaponObjectList.Add(_amosObject.transform.FindChild(o).gameObject);
+			_amosWeaponObjectList.Add(_amosObject.transform.FindChild("AmosW" + string.Format("{0:00}", i + 1)).gameObject);
 		}
 
 		for (int i = 0; i < 10; i++) {
-			string o						= "AmosW" + string.Format("{0:00}", i + 1) + "C";
-			_amosWeaponObjectList.Add(_amosObject.transform.FindChild(o).gameObject);
+			_amosWeaponObjectList.Add(_amosObject.transform.FindChild("AmosW" + string.Format("{0:00}", i + 1) + "C").gameObject);
 		}
 
 		// Index 20 of the list, used whenever the skin is shown.
 		_amosWeaponObjectList.Add(_amosObject.transform.FindChild("AmosWSkin01").gameObject);
 		
 		for (int i = 0; i < 10; i++) {
-			string o						= "AndraW" + string.Format("{0:00}", i + 1);
-			_andraWeaponObjectList.Add(_andraObject.transform.FindChild(o).gameObject);
+			_andraWeaponObjectList.Add(_andraObject.transform.FindChild("AndraW" + string.Format("{0:00}", i + 1)).gameObject);
 		}
 
 		for (int i = 0; i < 10; i++) {
-			string o						= "AndraW" + string.Format("{0:00}", i + 1) + "C";
-			_andraWeaponObjectList.Add(_andraObject.transform.FindChild(o).gameObject);
+			_andraWeaponObjectList.Add(_andraObject.transform.FindChild("AndraW" + string.Format("{0:00}", i + 1) + "C").gameObject);
 		}
 
 		// Index 20 of the list, used whenever the skin is shown.
@@ -144,8 +140,7 @@ public class MenuSceneManager : MonoBehaviour {
 		// Companion children are named "Angel0".."Angel9" without padding, unlike the weapons; the
 		// list index equals the equipped angel index from GIS.
 		for (int i = 0; i < 10; i++) {
-			string o						= "Angel" + i;
-			_angelList.Add(_angelObject.transform.FindChild(o).gameObject);
+			_angelList.Add(_angelObject.transform.FindChild("Angel" + i).gameObject);
 		}	
 		
 		// Amos is always the hero on display when the scene opens, and GIS is told so that other

@@ -116,15 +116,11 @@ public class ScriptLogo : MonoBehaviour
 	{
 		if( tLogoDone )
 		{
-			float timeDelta = Time.deltaTime;
-			
 			if( 0 < spriteLogo.alpha )
 			{
 				// Alpha drops by fAlphaChange per second, so with 1 the fade from full opacity
 				// takes about 1 second.
-				float changeAlpha = timeDelta* fAlphaChange;
-				
-				spriteLogo.alpha -= changeAlpha;
+				spriteLogo.alpha -= Time.deltaTime * fAlphaChange;
 			}
 			else
 			{

@@ -87,8 +87,7 @@ public class SoundEffectManager : MonoBehaviour {
 	{
 		// A missing asset or missing SoundEffects element leaves the dictionary empty instead of
 		// throwing.
-		string beginFile = "InformationXML/SoundEffects";
-		TextAsset textAsset = (TextAsset)Resources.Load( beginFile );
+		TextAsset textAsset = (TextAsset)Resources.Load( "InformationXML/SoundEffects" );
 		if (null == textAsset)
 		{
 			Debug.Log("No Sound Document");
@@ -96,8 +95,7 @@ public class SoundEffectManager : MonoBehaviour {
 		}
 		XmlDocument dropDoc = new XmlDocument();
 		dropDoc.LoadXml(textAsset.text);
-		string tagName = "SoundEffects";
-		XmlNodeList xmlSkillSoundEffect = dropDoc.GetElementsByTagName(tagName);
+		XmlNodeList xmlSkillSoundEffect = dropDoc.GetElementsByTagName("SoundEffects");
 		
 		if(0 == xmlSkillSoundEffect.Count)
 		{

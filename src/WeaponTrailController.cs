@@ -321,9 +321,7 @@ public class WeaponTrailController : MonoBehaviour
 	public float CatmullRomSplineFloat(float p0, float p1, float p2, float p3, float t)
 	{
 		// Uniform Catmull-Rom: at t=0 it returns p1, and at t=1 it returns p2.
-		float value = 0.5f * ((2.0f * p1) + (-p0 + p2) * t + (2.0f * p0 - 5.0f * p1 + 4.0f * p2 - p3) * (t * t) + (-p0 + 3.0f * p1 - 3.0f * p2 + p3) * (t * t * t)); 
-		
-		return value;
+		return 0.5f * ((2.0f * p1) + (-p0 + p2) * t + (2.0f * p0 - 5.0f * p1 + 4.0f * p2 - p3) * (t * t) + (-p0 + 3.0f * p1 - 3.0f * p2 + p3) * (t * t * t));
 	}
 	
 	public Vector3 CatmullRomSplineVector3(Vector3 v0, Vector3 v1, Vector3 v2, Vector3 v3, float t)
