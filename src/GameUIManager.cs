@@ -999,11 +999,11 @@ public class GameUIManager : MonoBehaviour
     public MonsterHP CreateHPLabelForMonster(int type)
     {
         string path;
-        if (type == 0 || type == 1)
+        if (type == (int)Constants.MONSTERTYPE.MONSTER_TYPE_NORMAL || type == (int)Constants.MONSTERTYPE.MONSTER_TYPE_ELITE)
         {
             path = "UI/MonsterHP";
         }
-        else if (type == 2)
+        else if (type == (int)Constants.MONSTERTYPE.MONSTER_TYPE_MID_BOSS)
         {
             path = "UI/MonsterHPMidBoss";
         }
@@ -1517,7 +1517,7 @@ public class GameUIManager : MonoBehaviour
     void SetSkillIcons(int characterType)
     {
         Debug.Log("SetSkillIcons");
-        if(characterType == 0)
+        if(characterType == (int)CharacterType.AMOS)
         {
             for(int i = 1; i < 4; ++ i)
             {
@@ -1533,7 +1533,7 @@ public class GameUIManager : MonoBehaviour
                 }
             }    
         }
-        else if(characterType == 1)
+        else if(characterType == (int)CharacterType.ANDRA)
         {
             for (int i = 1; i < 4; ++i)
             {

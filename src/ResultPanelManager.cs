@@ -53,15 +53,15 @@ public class ResultPanelManager : MonoBehaviour {
 	{
 		gameObject.SetActive(true);
 		
-		if(GameInformationStorage.GetSharedInstance().GetStageDifficulty() == 0) {
+		if(GameInformationStorage.GetSharedInstance().GetStageDifficulty() == (int)DungeonType.Easy) {
 			_difficultyLabel.text = ScriptManager.Instance.GetLabel(109);
 			_difficultyIconSprite1.spriteName = "Ui_IconEasy"; 
 			_difficultyIconSprite2.spriteName = "Ui_IconEasy"; 
-		} else if(GameInformationStorage.GetSharedInstance().GetStageDifficulty() == 1) {
+		} else if(GameInformationStorage.GetSharedInstance().GetStageDifficulty() == (int)DungeonType.Normal) {
 			_difficultyLabel.text = ScriptManager.Instance.GetLabel(110);
 			_difficultyIconSprite1.spriteName = "Ui_IconNormal"; 
 			_difficultyIconSprite2.spriteName = "Ui_IconNormal"; 
-		} else if(GameInformationStorage.GetSharedInstance().GetStageDifficulty() == 2) {
+		} else if(GameInformationStorage.GetSharedInstance().GetStageDifficulty() == (int)DungeonType.Hard) {
 			_difficultyLabel.text = ScriptManager.Instance.GetLabel(111);
 			_difficultyIconSprite1.spriteName = "Ui_IconHard"; 
 			_difficultyIconSprite2.spriteName = "Ui_IconHard"; 
@@ -270,10 +270,10 @@ public class ResultPanelManager : MonoBehaviour {
 		if( compareValue != clearDungeonIndex ) return;
 		
 		// Clearing index 44 finishes the tier and opens the next one, unless the open tier is
-		// already 2.
+		// already Hard.
 		if(clearDungeonIndex == 44)
 		{
-			if(dungeonOpen == 2) return;
+			if(dungeonOpen == (int)DungeonType.Hard) return;
 			DefineManager.Instance().SetDefine(define, "44");
 			dungeonOpen++;
 			DefineManager.Instance().SetDefine(DefineType.DungeonOpen, dungeonOpen.ToString());

@@ -348,11 +348,11 @@ public class UIEffect : MonoBehaviour {
 	public void SetEffectStageTab()
 	{
 		Debug.Log("UIEffect SetEffectStageTab");
-		// On the first launch with nothing cleared on difficulty 0, points the player toward the
+		// On the first launch with nothing cleared on Easy, points the player toward the
 		// back arrow and dungeon. After that, clearing 9, 18 or 27 stages on the selected
 		// difficulty highlights the tab.
 		if(PlayerPrefs.GetString("isFirstUser") == string.Empty && 
-		   _gis.GetClearDungeonStageIndex(0) == 0)
+		   _gis.GetClearDungeonStageIndex((int)DungeonType.Easy) == 0)
 		{
 			eff_StageTab.SetActive(true);
 			eff_BackArrow.SetActive(true);
