@@ -19,7 +19,7 @@ public class DamageLabel : MonoBehaviour
         _damageLabel.alpha = 1;        
         // Stopping the pending hide and the running rise first lets a label be reused
         // mid-animation without the earlier one-second timer hiding it early.
-        StopCoroutine("StartCoroutine");
+        StopCoroutine("HideAfterDelay");
         TweenManager.GetSharedInstance().PositionEaseStop(gameObject);
         _damageLabel.MakePixelPerfect();
         _damageLabel.text = damage.ToString("n0");
@@ -30,10 +30,10 @@ public class DamageLabel : MonoBehaviour
         TweenManager.GetSharedInstance().PositionEase(gameObject, TweenManager.EaseType.EaseOutCirc,
             new Vector3(transform.localPosition.x, transform.localPosition.y + 100f, transform.localPosition.z), 1f, true, null);
         TweenAlpha.Begin(_damageLabel.gameObject, 1f, 0f);
-        StartCoroutine("StartCoroutine");
+        StartCoroutine("HideAfterDelay");
     }
 
-    IEnumerator StartCoroutine()
+    IEnumerator HideAfterDelay()
     {
         yield return new WaitForSeconds(1f);
 

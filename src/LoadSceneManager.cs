@@ -44,19 +44,19 @@ public class LoadSceneManager : MonoBehaviour {
 	{
 		// Load Tip
 		TextAsset textAsset = (TextAsset)Resources.Load( "InformationXML/Tips" );
-		XmlDocument dropDoc = new XmlDocument();
-		dropDoc.LoadXml(textAsset.text);
-		XmlNodeList xmlTips = dropDoc.GetElementsByTagName("Tips");
+		XmlDocument tipDoc = new XmlDocument();
+		tipDoc.LoadXml(textAsset.text);
+		XmlNodeList xmlTips = tipDoc.GetElementsByTagName("Tips");
 		
 		List<string> tipList = new List<string>();
 		// Every child of every Tips element becomes one tip; if there are none, the index below
 		// throws because Range(0, 0) returns 0 on an empty list.
 		foreach( XmlNode node in xmlTips ) 
 		{
-			XmlNodeList stageList = node.ChildNodes;
-			foreach( XmlNode list in stageList ) 
+			XmlNodeList tipNodes = node.ChildNodes;
+			foreach( XmlNode tip in tipNodes ) 
 			{
-				tipList.Add(list.InnerText);	
+				tipList.Add(tip.InnerText);	
 			}
 		}
 		// Random.Range with int arguments excludes the upper bound, so with 5 tips the index is 0

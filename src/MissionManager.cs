@@ -303,16 +303,15 @@ public class MissionManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Same accumulation as GetGold for a "Blacksoul" easy mission; the parameter is the soul
-	/// amount despite its name.
+	/// Same accumulation as GetGold for a "Blacksoul" easy mission.
 	/// </summary>
-	public void GetBlackSoul(int goldAmount)
+	public void GetBlackSoul(int soulAmount)
 	{
 		if(ScriptManager.Instance.GetMissionDictionary(currentMission.EasyIndex)["name"] == "Blacksoul"
 			&& int.Parse(ScriptManager.Instance.GetMissionDictionary(currentMission.EasyIndex)["complete"]) 
 				> currentMission.EasyProgress)
 		{
-			currentMission.EasyProgress = currentMission.EasyProgress + goldAmount;
+			currentMission.EasyProgress = currentMission.EasyProgress + soulAmount;
 			
 			tempString.Remove(0, tempString.Length);
 			tempString.Append(currentMission.EasyIndex.ToString());

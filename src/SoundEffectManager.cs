@@ -93,9 +93,9 @@ public class SoundEffectManager : MonoBehaviour {
 			Debug.Log("No Sound Document");
 			return;
 		}
-		XmlDocument dropDoc = new XmlDocument();
-		dropDoc.LoadXml(textAsset.text);
-		XmlNodeList xmlSkillSoundEffect = dropDoc.GetElementsByTagName("SoundEffects");
+		XmlDocument soundDoc = new XmlDocument();
+		soundDoc.LoadXml(textAsset.text);
+		XmlNodeList xmlSkillSoundEffect = soundDoc.GetElementsByTagName("SoundEffects");
 		
 		if(0 == xmlSkillSoundEffect.Count)
 		{
@@ -103,18 +103,18 @@ public class SoundEffectManager : MonoBehaviour {
 			return;
 		}
 		
-		XmlNodeList monsterList = xmlSkillSoundEffect[0].ChildNodes;
-		foreach( XmlNode ability in monsterList ) 
+		XmlNodeList soundEffectList = xmlSkillSoundEffect[0].ChildNodes;
+		foreach( XmlNode soundEffect in soundEffectList ) 
 		{
 			// Every direct child needs a Name attribute or this throws; the first entry for a
 			// repeated name wins and later ones are skipped.
-			string soundEffectName = ability.Attributes["Name"].Value;
+			string soundEffectName = soundEffect.Attributes["Name"].Value;
 			
 			if(dictionarySoundEffectInformation.ContainsKey(soundEffectName)) continue;
 			SoundEffectInformation soundEffectInfo = new SoundEffectInformation();
 			soundEffectInfo.listAnimation = new List<AnimationInformation>();
 			
-			XmlNodeList aniamtionList = ability.ChildNodes;
+			XmlNodeList aniamtionList = soundEffect.ChildNodes;
 			foreach( XmlNode aniamtion in aniamtionList ) 
 			{
 				AnimationInformation  animationInformation = new AnimationInformation();

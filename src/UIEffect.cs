@@ -374,8 +374,8 @@ public class UIEffect : MonoBehaviour {
 	{
 		Debug.Log("UIEffect SetEffectDungeon");
 		int currentSubStage = _gis.GetCurrentDungeonForDifficulty(_gis.GetStageDifficulty());
-		int selectedStage = _gis.GetStageDifficulty();
-		int clearedStage = _gis.GetClearDungeonStageIndex(selectedStage);
+		int difficulty = _gis.GetStageDifficulty();
+		int clearedStage = _gis.GetClearDungeonStageIndex(difficulty);
 
 		// Clear counts of 9, 18 and 27 mark finished floors. For example, a count of 18 with sub
 		// stage 1 lights the next arrow and the next dungeon, pointing from floor 1 toward floor
